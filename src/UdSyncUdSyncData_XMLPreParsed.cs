@@ -1,0 +1,6 @@
+using System.Xml.Serialization;
+using System.Net.Sockets;
+
+namespace ZALNOVIO.CTxPlugin1
+{
+}
