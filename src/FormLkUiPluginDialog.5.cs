@@ -17,37 +17,6 @@ namespace ZALNOVIO.CTxPlugin1
     public partial class FormLkUiPluginDialog : Form
     {
         #region Variables
-        IDevice m_theDevice;
-		public IApplicationProgram m_AppPrg;
-		IProject m_Project;
-		public LogSourceClass m_log;
-        // List of IP addresses read from the (multi-)AdapterTable
-        private List<IPAddress> m_listIpAddresses;
-        private LkTEnumIPConnectionMode m_IPConnectionMode;
-
-        System.Windows.Forms.ComboBox comboBoxIPAddresses;
-        private int m_nIPPort;
-        //abstraction of an endpoint of a communication between applications
-        IPEndPoint m_SyncEP;
-        //abstrtaction of an endpoint to connect to the network
-        private TcpClient m_ClientTCP;
-        private System.Timers.Timer m_TimerUDPError;
-        private List<UdpServerListEntry> m_ListServers;
-        private bool m_fUDPWaitingTimerElapsed;
-        public byte[] m_ReceiveData;
-        private bool m_fDebugFileAusgabe;
-        private bool m_fErrorUDP;
-        public bool m_messageSent;
-        public bool m_messageReceived;
-
-        private SyncData m_SyncData_Tool;
-        private SyncData m_SyncData_ETS;
-        private BMSyncData m_BaseMetaData_ETS;
-
-        private System.Timers.Timer m_TimerProgress;
-
-        private static System.Threading.Mutex m_WaitMutex;
-
 		#endregion
 
         private void ReadBaseMetaDataFromETS()

@@ -13,33 +13,6 @@ namespace ZALNOVIO.CTxPlugin1
 	public partial class FormLkUiPluginDialog : Form
 	{
 		#region FormElemente
-		private System.Windows.Forms.Panel panelDebugButtons;
-		private System.Windows.Forms.Button buttonLookForServers;
-		private System.Windows.Forms.Button buttonCancel;
-		private System.Windows.Forms.Button buttonOk;
-		private System.Windows.Forms.TextBox TextBoxMsg;
-		private System.Windows.Forms.Button buttonClear;
-		private System.Windows.Forms.ImageList imageListTreeView;
-		private System.Windows.Forms.StatusStrip statusStrip1;
-		private System.Windows.Forms.ToolStripProgressBar ProgressBar1;
-		private System.Windows.Forms.ListView listViewServers;
-		private System.Windows.Forms.ColumnHeader columnHeaderIP;
-		private System.Windows.Forms.ColumnHeader columnHeaderName;
-		private System.Windows.Forms.TableLayoutPanel tableLayoutPanelProperties;
-		private System.Windows.Forms.Button buttonSynchronizeWithSelectedServer;
-		private System.Windows.Forms.TableLayoutPanel tableLayoutPanelBase;
-		private System.Windows.Forms.ComboBox comboBoxIPAddresses;
-		private System.Windows.Forms.Panel panelButtons;
-		private System.Windows.Forms.SplitContainer splitContainerServers;
-		private System.Windows.Forms.FlowLayoutPanel flowLayoutPanelBtnSync;
-		private System.Windows.Forms.FlowLayoutPanel flowLayoutPanelBtnCancelOK;
-		private System.Windows.Forms.Button buttonSplash;
-		private System.Windows.Forms.Button buttonWriteCSV;
-		private System.Windows.Forms.Button buttonReadCSV;
-		private System.Windows.Forms.NumericUpDown numericUpDownCSVColumn;
-		private System.Windows.Forms.ComboBox comboBoxEncodings;
-		private System.Windows.Forms.Label label1;
-		private System.ComponentModel.IContainer components;
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
@@ -455,7 +428,5 @@ namespace ZALNOVIO.CTxPlugin1
 		static Mutex m_WaitMutex = new Mutex();
 		#endregion fields
 
-		private delegate void Delegate_SetProgressBarValue(int nValue);
-		private delegate void Delegate_TimerProgress_Elapsed(ElapsedEventArgs e);
 	}
 }
