@@ -175,7 +175,6 @@ namespace ZALNOVIO.CTxPlugin1
 			this.buttonCancel.TabIndex = 1;
 			this.buttonCancel.Text = "buttonCancel";
 			this.buttonCancel.UseVisualStyleBackColor = true;
-			this.buttonCancel.Visible = false;
 			this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 			// 
 			// buttonOk
