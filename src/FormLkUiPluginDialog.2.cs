@@ -323,7 +323,7 @@ namespace ZALNOVIO.CTxPlugin1
                 // tool: 0 -5 -6 -7
                 //magr start = 5 and magr last = 7
 
-                mgrPluginToChange = this.m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges.Find(l => l.Last == magr.Last);
+                mgrPluginToChange = this.m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges.Find(l => l.RangeEnd == magr.RangeEnd);
 
                 if (mgrPluginToChange == null)
                 {
@@ -341,7 +341,7 @@ namespace ZALNOVIO.CTxPlugin1
                     foreach (LKRange migr in magr.Ranges)
                     {
                         migrPluginToChange = null;
-                        migrPluginToChange = mgrPluginToChange.Ranges.Find(l => l.Last == migr.Last);
+                        migrPluginToChange = mgrPluginToChange.Ranges.Find(l => l.RangeEnd == migr.RangeEnd);
                         if (migrPluginToChange == null)
                         {
                             mgrPluginToChange.Ranges.Add(new LKRange(migr));
@@ -353,7 +353,7 @@ namespace ZALNOVIO.CTxPlugin1
             foreach (LKSubGroup sgrTool in this.m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups)
             {
                 sgrPluginToChange = null;
-                sgrPluginToChange = this.m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Find(l => l.Id == sgrTool.Id);
+                sgrPluginToChange = this.m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Find(l => l.GroupAddress.Value == sgrTool.GroupAddress.Value);
 
                 if (sgrPluginToChange == null)
                 {

@@ -1,4 +1,3 @@
-using ZALNOVIOObjects;
 using EIBA.Interop.EtecDOM;
 using EIBA.Interop.EtecFwk;
 using EIBA.Interop.EtecHawk;
@@ -74,7 +73,7 @@ namespace ZALNOVIO.CTxPlugin1
 				while (toolSubGroupEnum.MoveNext())
 				{
 					LKSubGroup sgr = toolSubGroupEnum.Current;
-					LKSubGroup existingSubGroup = m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Find((LKSubGroup sg) => sg.RangeStart == sgr.RangeStart);
+					LKSubGroup existingSubGroup = m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Find((LKSubGroup sg) => sg.GroupAddress.Value == sgr.GroupAddress.Value);
 					if (existingSubGroup == null)
 					{
 						m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(sgr));
@@ -372,7 +371,7 @@ namespace ZALNOVIO.CTxPlugin1
 					{
 						IDeviceCommunicationObject2 dev_CO = (IDeviceCommunicationObject2)commObjectEnum.Current;
 						config_kObj = null;
-						config_kObj = m_SyncData_ETS.BN.Data.DeviceObjects.Find((LKKNXObject co) => co.CommunicationObjectNumber == dev_CO.CommunicationObjectNumber);
+						config_kObj = m_SyncData_ETS.BN.Data.DeviceObjects.Find((LKKNXObject co) => co.Number == dev_CO.CommunicationObjectNumber);
 						if (config_kObj != null)
 						{
 							if (!dev_CO.Visible)

@@ -26,12 +26,12 @@ namespace ZALNOVIO.CTxPlugin1
                     {
                         s = "";
                         String sgaddr = "";
-                        switch (m_SyncData_ETS.BN.Data.groupstyle)
+                        switch ((LkTEnumGroupAddressStyle)m_SyncData_ETS.BN.Data.groupstyle)
                         {
-                            case LkTEnumGroupAddressStyle.gasThreelevel:
+                            case LkTEnumGroupAddressStyle.gasThreeLevel:
                                 sgaddr = getGroupAddressString3St(ga.Value);
                                 break;
-                            case LkTEnumGroupAddressStyle.gasTwolevel:
+                            case LkTEnumGroupAddressStyle.gasTwoLevel:
                                 sgaddr = getGroupAddressString2St(ga.Value);
                                 break;
                             case LkTEnumGroupAddressStyle.gasFree:
@@ -71,12 +71,12 @@ namespace ZALNOVIO.CTxPlugin1
                 {
                     String s = "";
                     String sgaddr = "";
-                    switch (m_SyncData_ETS.BN.Data.groupstyle)
+                    switch ((LkTEnumGroupAddressStyle)m_SyncData_ETS.BN.Data.groupstyle)
                     {
-                        case LkTEnumGroupAddressStyle.gasThreelevel:
+                        case LkTEnumGroupAddressStyle.gasThreeLevel:
                             sgaddr = getGroupAddressString3St(g.GroupAddress.Value);
                             break;
-                        case LkTEnumGroupAddressStyle.gasTwolevel:
+                        case LkTEnumGroupAddressStyle.gasTwoLevel:
                             sgaddr = getGroupAddressString2St(g.GroupAddress.Value);
                             break;
                         case LkTEnumGroupAddressStyle.gasFree:
@@ -198,12 +198,12 @@ namespace ZALNOVIO.CTxPlugin1
             showMsg(LkUiStrings.sTextDatenbankabfragen_Val);
             if (Ets3Helper.UsesTwoLevelGroupaddresses == true)
             {
-                m_SyncData_ETS.BN.Data.groupstyle = LkTEnumGroupAddressStyle.gasTwolevel;
+                m_SyncData_ETS.BN.Data.groupstyle = (int)LkTEnumGroupAddressStyle.gasTwoLevel;
 
             }
             else
             {
-                m_SyncData_ETS.BN.Data.groupstyle = LkTEnumGroupAddressStyle.gasThreelevel;
+                m_SyncData_ETS.BN.Data.groupstyle = (int)LkTEnumGroupAddressStyle.gasThreeLevel;
             }
             bGo = ReadKNXDeviceObjectsFromETS();
             bGo = ReadGroupAddressesFromETS();
@@ -360,7 +360,7 @@ namespace ZALNOVIO.CTxPlugin1
                     mgRange.RangeEnd = 2047;
                 else
                     mgRange.RangeEnd = mgRange.RangeStart + 2047;
-                if (m_SyncData_ETS.BN.Data.groupstyle == LkTEnumGroupAddressStyle.gasTwolevel)
+                if (m_SyncData_ETS.BN.Data.groupstyle == (int)LkTEnumGroupAddressStyle.gasTwoLevel)
                 {
                     foreach (GroupAddress GA in mg.GroupAddresses)
                     {

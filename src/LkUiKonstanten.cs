@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Resources;
-using LkNmSIFC.LkNmUtilities;
-using EIBA.Xml.Dom;
 
 namespace ZALNOVIO.CTxPlugin1
 {
