@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CTxPlugin1.Tests
+{
+	/// <summary>Answers the forms the plug-in opens, as a user would, while the call runs on this thread.</summary>
+	static class Ui
+	{
+		public static readonly string Dir = Path.GetDirectoryName(typeof(ZALNOVIO.CTxPlugin1.FormSync).Assembly.Location);
+
+		static Ui()
+		{
+			Environment.SetEnvironmentVariable("ETS_LOG", Path.Combine(Dir, "ets.log"));
+		}
+
+		/// <summary>Each step is offered the visible forms until it takes one; then the next step runs.</summary>
+		public static void Run(Action call, params Func<Form, bool>[] steps)
+		{
+			Queue<Func<Form, bool>> queue = new Queue<Func<Form, bool>>(steps);
+			Exception failure = null;
+			DateTime deadline = DateTime.Now.AddSeconds(60);
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				List<Form> forms = new List<Form>();
+				foreach (Form f in Application.OpenForms)
+				{
+					if (f.Visible) forms.Add(f);
+				}
+				try
+				{
+					if (DateTime.Now > deadline) throw new TimeoutException(queue.Count + " steps left");
+					foreach (Form f in forms)
+					{
+						if (queue.Count > 0 && queue.Peek()(f))
+						{
+							queue.Dequeue();
+							break;
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					failure = failure ?? ex;
+					queue.Clear();
+					forms.ForEach(f => f.DialogResult = DialogResult.Abort);
+				}
+			};
+			timer.Start();
+			try
+			{
+				call();
+			}
+			finally
+			{
+				timer.Stop();
+				timer.Dispose();
+			}
+			if (failure != null) throw new Exception("step failed", failure);
+			Assert.Empty(queue);
+		}
+
+		public static T Field<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+		}
+
+		/// <summary>Takes a message box, hands its text to check and answers it with OK.</summary>
+		public static Func<Form, bool> Message(Action<string> check)
+		{
+			return f =>
+			{
+				if (f.GetType().Name != "MessageBoxForm") return false;
+				check(Field<string>(f, "msgbox_text"));
+				f.DialogResult = DialogResult.OK;
+				return true;
+			};
+		}
+
+		/// <summary>Takes a form of type T once the check accepts it, then acts on it.</summary>
+		public static Func<Form, bool> On<T>(Func<T, bool> ready, Action<T> act) where T : Form
+		{
+			return f =>
+			{
+				T t = f as T;
+				if (t == null || !ready(t)) return false;
+				act(t);
+				return true;
+			};
+		}
+
+		public static Func<Form, bool> On<T>(Action<T> act) where T : Form
+		{
+			return On<T>(t => true, act);
+		}
+
+		public static void Click(Form f, string button)
+		{
+			Field<Button>(f, button).PerformClick();
+		}
+
+		/// <summary>Removes what a start leaves beside the plug-in, so the next start is a first one.</summary>
+		public static void Clean()
+		{
+			foreach (string file in Directory.GetFiles(Dir, "ZALNOVIO.CTxPlugin1*"))
+			{
+				if (file.EndsWith(".conf") || file.EndsWith(".xml") || file.EndsWith(".eta")) File.Delete(file);
+			}
+		}
+	}
+}
