@@ -238,7 +238,7 @@ namespace ZALNOVIO.CTxPlugin1
             {
                 #region Senden
                 UdpClient u = new UdpClient(ep);
-                m_SyncEP = new IPEndPoint(IPAddress.Broadcast, m_nIPPort);
+                m_SyncEP = new IPEndPoint(m_DiscoveryAddress, m_nIPPort);
                 m_ReceiveData = Encoding.UTF8.GetBytes("<EMPTY>");
                 Log_Info ("Sende...");
                 SendMessage1(u, m_SyncEP, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync />"+"");

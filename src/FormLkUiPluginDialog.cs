@@ -40,6 +40,7 @@ namespace ZALNOVIO.CTxPlugin1
 
         LkTEnumIPConnectionMode m_IPConnectionMode;
         int m_nIPPort;
+        IPAddress m_DiscoveryAddress = IPAddress.Broadcast;
         IPEndPoint m_SyncEP;
         TcpClient m_ClientTCP;
 
@@ -233,6 +234,11 @@ namespace ZALNOVIO.CTxPlugin1
                     if (xnlist.Count > 0)
                     {
                         m_fDebugFileAusgabe = Convert.ToBoolean(xnlist.Item(0).Attributes.Item(0).Value);
+                    }
+                    xnlist = xmldoc.GetElementsByTagName("DiscoveryAddress");
+                    if (xnlist.Count > 0)
+                    {
+                        m_DiscoveryAddress = IPAddress.Parse(xnlist.Item(0).Attributes.Item(0).Value);
                     }
                 }
                 catch (Exception e)
