@@ -26,8 +26,11 @@ namespace CTxPlugin1.Tests
 			Exception failure = null;
 			DateTime deadline = DateTime.Now.AddSeconds(60);
 			Timer timer = new Timer { Interval = 100 };
+			bool busy = false;
 			timer.Tick += (s, e) =>
 			{
+				if (busy) return;
+				busy = true;
 				List<Form> forms = new List<Form>();
 				foreach (Form f in Application.OpenForms)
 				{
@@ -51,6 +54,7 @@ namespace CTxPlugin1.Tests
 					queue.Clear();
 					forms.ForEach(f => f.DialogResult = DialogResult.Abort);
 				}
+				busy = false;
 			};
 			timer.Start();
 			try
@@ -100,9 +104,10 @@ namespace CTxPlugin1.Tests
 			return On<T>(t => true, act);
 		}
 
+		/// <summary>Clicks from the message loop, so a click that opens forms doesn't hold up the steps.</summary>
 		public static void Click(Form f, string button)
 		{
-			Field<Button>(f, button).PerformClick();
+			f.BeginInvoke(new Action(Field<Button>(f, button).PerformClick));
 		}
 
 		/// <summary>Removes what a start leaves beside the plug-in, so the next start is a first one.</summary>
