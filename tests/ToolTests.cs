@@ -141,7 +141,7 @@ namespace CTxPlugin1.Tests
 			Assert.Equal(0, listed);
 		}
 
-		static List<string> Nodes(TreeNodeCollection nodes, List<string> texts = null)
+		internal static List<string> Nodes(TreeNodeCollection nodes, List<string> texts = null)
 		{
 			texts = texts ?? new List<string>();
 			foreach (TreeNode n in nodes)
@@ -152,28 +152,19 @@ namespace CTxPlugin1.Tests
 			return texts;
 		}
 
-		/// <summary>Looks for the tool, synchronizes and hands the sync window to act; the messages on the way go to messages.</summary>
-		internal static void Synchronize(DeviceClass device, Tool tool, List<string> messages, Action<FormSync> act)
+		/// <summary>Looks for the tool and synchronizes; the steps answer what follows, then the dialog ends with OK.</summary>
+		internal static void Synchronize(DeviceClass device, Tool tool, params Func<Form, bool>[] steps)
 		{
+			List<Func<Form, bool>> all = new List<Func<Form, bool>>
+			{
+				Ui.On<FormLkUiPluginDialog>(d => Ui.Click(d, "buttonLookForServers")),
+				Ui.On<FormLkUiPluginDialog>(Listed, d => Ui.Click(d, "buttonSynchronizeWithSelectedServer"))
+			};
+			all.AddRange(steps);
+			all.Add(Ui.On<FormLkUiPluginDialog>(d => !Listed(d), d => Ui.Click(d, "buttonOk")));
 			try
 			{
-				Ui.Run(() => Program.Open(device),
-					Ui.On<FormLkUiPluginDialog>(d => Ui.Click(d, "buttonLookForServers")),
-					Ui.On<FormLkUiPluginDialog>(Listed, d => Ui.Click(d, "buttonSynchronizeWithSelectedServer")),
-					f =>
-					{
-						if (f is FormSync)
-						{
-							act((FormSync)f);
-							return true;
-						}
-						if (f.GetType().Name == "MessageBoxForm")
-						{
-							return Ui.Message(messages.Add)(f);
-						}
-						return false;
-					},
-					Ui.On<FormLkUiPluginDialog>(d => !Listed(d), d => Ui.Click(d, "buttonOk")));
+				Ui.Run(() => Program.Open(device), all.ToArray());
 			}
 			finally
 			{
@@ -186,14 +177,13 @@ namespace CTxPlugin1.Tests
 		{
 			OpenDialogTests.FirstStart();
 			Tool tool = Start(Options(false), null, null, Path.GetTempFileName());
-			List<string> ets = null, fromTool = null, messages = new List<string>();
-			Synchronize(SyncedDevice(), tool, messages, sync =>
+			List<string> ets = null, fromTool = null;
+			Synchronize(SyncedDevice(), tool, Ui.On<FormSync>(sync =>
 			{
 				ets = Nodes(Ui.Field<TreeView>(sync, "treeViewETS").Nodes);
 				fromTool = Nodes(Ui.Field<TreeView>(sync, "treeViewTool").Nodes);
 				Ui.Click(sync, "buttonOk");
-			});
-			Assert.Empty(messages);
+			}));
 			Assert.Equal(new[] { "CTx Touch Panel", "Objekte", "0:Taste 1 Schalten", "0/0/1 : Licht Wohnzimmer", "1:Taste 2 Dimmen",
 				"0/0/2 : Dimmen Wohnzimmer", "3:Status Rückmeldung", "0/0/3 : Status Wohnzimmer", "Gruppenadressen", "0 : Zentral", "0/0 : Licht",
 				"0/0/1 : Licht Wohnzimmer : 1 bit", "0/0/2 : Dimmen Wohnzimmer : 4 bit", "0/0/3 : Status Wohnzimmer : 1 bit", "1 : Erdgeschoss",
@@ -209,9 +199,7 @@ namespace CTxPlugin1.Tests
 		{
 			OpenDialogTests.FirstStart();
 			Tool tool = Start(Options(false), null, null, Path.GetTempFileName(), true);
-			List<string> messages = new List<string>();
-			Synchronize(SyncedDevice(), tool, messages, sync => messages.Add("sync window"));
-			Assert.Equal(new[] { LkUiStrings.sTextSynchronisierenAbbruchUDPVerbindung_Val }, messages);
+			Synchronize(SyncedDevice(), tool, Ui.Message(text => Assert.Equal(LkUiStrings.sTextSynchronisierenAbbruchUDPVerbindung_Val, text)));
 		}
 
 		[Fact]
@@ -219,9 +207,7 @@ namespace CTxPlugin1.Tests
 		{
 			OpenDialogTests.FirstStart();
 			Tool tool = Start(Options(false), null, Edited("tool-sync.xml", "groupstyle=\"1\"", "groupstyle=\"0\""), Path.GetTempFileName());
-			List<string> messages = new List<string>();
-			Synchronize(SyncedDevice(), tool, messages, sync => messages.Add("sync window"));
-			Assert.Equal(new[] { LkUiStrings.sTextMsgSyncGAAnsichtFehler_Val }, messages);
+			Synchronize(SyncedDevice(), tool, Ui.Message(text => Assert.Equal(LkUiStrings.sTextMsgSyncGAAnsichtFehler_Val, text)));
 		}
 	}
 }

@@ -110,6 +110,25 @@ namespace CTxPlugin1.Tests
 			f.BeginInvoke(new Action(Field<Button>(f, button).PerformClick));
 		}
 
+		/// <summary>Answers the save dialog with the path.</summary>
+		public static Func<Form, bool> Save(string path)
+		{
+			return f =>
+			{
+				if (f.GetType().Name != "DialogForm") return false;
+				ComboBox name = null;
+				Button save = null;
+				foreach (Control c in f.Controls)
+				{
+					if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) name = (ComboBox)c;
+					if (c is Button && c.Text == "Save") save = (Button)c;
+				}
+				name.Text = path;
+				f.BeginInvoke(new Action(save.PerformClick));
+				return true;
+			};
+		}
+
 		/// <summary>Removes what a start leaves beside the plug-in, so the next start is a first one.</summary>
 		public static void Clean()
 		{
