@@ -19,7 +19,10 @@ namespace CTxPlugin1.Tests
 			Environment.SetEnvironmentVariable("ETS_LOG", Path.Combine(Dir, "ets.log"));
 		}
 
-		/// <summary>Each step is offered the visible forms until it takes one; then the next step runs.</summary>
+		/// <summary>
+		/// Each step is offered the visible forms until it takes one; then the next step runs. When
+		/// the call has returned, a step that answered a form that is gone is offered null to end.
+		/// </summary>
 		public static void Run(Action call, params Func<Form, bool>[] steps)
 		{
 			Queue<Func<Form, bool>> queue = new Queue<Func<Form, bool>>(steps);
@@ -27,15 +30,18 @@ namespace CTxPlugin1.Tests
 			DateTime deadline = DateTime.Now.AddSeconds(60);
 			Timer timer = new Timer { Interval = 100 };
 			bool busy = false;
+			HashSet<Form> seen = new HashSet<Form>();
 			timer.Tick += (s, e) =>
 			{
 				if (busy) return;
 				busy = true;
+				// a form is offered once it was already visible at the tick before, so its modal loop runs
 				List<Form> forms = new List<Form>();
 				foreach (Form f in Application.OpenForms)
 				{
-					if (f.Visible) forms.Add(f);
+					if (f.Visible && !seen.Add(f)) forms.Add(f);
 				}
+				seen.RemoveWhere(f => !f.Visible);
 				try
 				{
 					if (DateTime.Now > deadline) throw new TimeoutException(queue.Count + " steps left");
@@ -66,6 +72,10 @@ namespace CTxPlugin1.Tests
 				timer.Stop();
 				timer.Dispose();
 			}
+			while (queue.Count > 0 && queue.Peek()(null))
+			{
+				queue.Dequeue();
+			}
 			if (failure != null) throw new Exception("step failed", failure);
 			Assert.Empty(queue);
 		}
@@ -75,15 +85,24 @@ namespace CTxPlugin1.Tests
 			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
 		}
 
-		/// <summary>Takes a message box, hands its text to check and answers it with OK.</summary>
+		/// <summary>
+		/// Takes a message box, hands its text to check and answers it with OK, again at each tick
+		/// until it is gone.
+		/// </summary>
 		public static Func<Form, bool> Message(Action<string> check)
 		{
+			Form answered = null;
 			return f =>
 			{
-				if (f.GetType().Name != "MessageBoxForm") return false;
-				check(Field<string>(f, "msgbox_text"));
-				f.DialogResult = DialogResult.OK;
-				return true;
+				if (answered == null)
+				{
+					if (f == null || f.GetType().Name != "MessageBoxForm") return false;
+					check(Field<string>(f, "msgbox_text"));
+					answered = f;
+				}
+				if (!answered.Visible) return true;
+				answered.DialogResult = DialogResult.OK;
+				return false;
 			};
 		}
 
@@ -110,22 +129,28 @@ namespace CTxPlugin1.Tests
 			f.BeginInvoke(new Action(Field<Button>(f, button).PerformClick));
 		}
 
-		/// <summary>Answers the save dialog with the path.</summary>
+		/// <summary>Answers the save dialog with the path, again at each tick until it is gone.</summary>
 		public static Func<Form, bool> Save(string path)
 		{
+			Form answered = null;
 			return f =>
 			{
-				if (f.GetType().Name != "DialogForm") return false;
+				if (answered == null)
+				{
+					if (f == null || f.GetType().Name != "DialogForm") return false;
+					answered = f;
+				}
+				if (!answered.Visible) return true;
 				ComboBox name = null;
 				Button save = null;
-				foreach (Control c in f.Controls)
+				foreach (Control c in answered.Controls)
 				{
 					if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) name = (ComboBox)c;
 					if (c is Button && c.Text == "Save") save = (Button)c;
 				}
 				name.Text = path;
-				f.BeginInvoke(new Action(save.PerformClick));
-				return true;
+				answered.BeginInvoke(new Action(save.PerformClick));
+				return false;
 			};
 		}
 
