@@ -718,7 +718,8 @@ namespace ZALNOVIO.CTxPlugin1
 			}
 			finally
 			{
-				Writer.Close();
+				if ( Writer != null )
+					Writer.Close();
 			}
 		}
 

@@ -148,6 +148,7 @@ namespace CTxPlugin1.Tests
 			sent.ReadFromFile(Path.Combine(Ui.Dir, "GesendetSyncDataETS.xml"));
 			Assert.Equal(3, sent.BN.Data.GroupAddressList.Ranges.Count);
 			Assert.True(File.Exists(Path.Combine(Ui.Dir, "ELKAKNXSync2EmpfangenRoh.xml")));
+			Assert.Throws<DirectoryNotFoundException>(() => tool.WriteToFile(Path.Combine(Ui.Dir, "missing", "SyncBaseMetaDataTool_0.xml")));
 		}
 	}
 }
