@@ -276,6 +276,8 @@ namespace ZALNOVIO.CTxPlugin1
                             showMsg("Sender:\r\n" + strEndpoint);
                             m_ReceiveData = Encoding.UTF8.GetBytes("");
                             m_messageReceived = false;
+                            // auf die Antworten weiterer Projektierungstools warten
+                            ReceiveMessages(u, ref m_SyncEP);
 
                         }
                     }                 

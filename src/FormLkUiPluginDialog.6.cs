@@ -322,7 +322,7 @@ namespace ZALNOVIO.CTxPlugin1
                     Log_Info("Sende...");
                     if (!m_fErrorUDP)
                     {
-                        SendMessage1(UDPClient, m_SyncEP, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync><SyncOK Value=true /></ZALNOVIO.ETT.KNXSync>");
+                        SendMessage1(UDPClient, uslEntry.Server, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync><SyncOK Value=true /></ZALNOVIO.ETT.KNXSync>");
                     }
 
                     while (!m_messageSent && !m_fErrorUDP) System.Threading.Thread.Sleep(5);

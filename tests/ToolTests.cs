@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using ConfigTool;
 using EIBA.Interop.EtecDOM;
@@ -96,6 +100,47 @@ namespace CTxPlugin1.Tests
 			Assert.Equal(new[] { "", "ETS", "Projektierungstool", "Hersteller", "ZALNOVIO", "FF", "Applikationsnummer", "1234", "1234",
 				"Applikationsversion", "12", "12", "Geräte ID", SyncId, SyncId }, table.GetRange(0, 15));
 			Assert.Equal(new[] { "ETS Projektname", "Musterhaus", "Musterhaus" }, table.GetRange(table.Count - 4, 3));
+		}
+
+		[Fact]
+		public void SeveralToolsAreListedAndTheSelectedOneIsAsked()
+		{
+			OpenDialogTests.FirstStart();
+			int port = Options(false);
+			byte[] first = File.ReadAllBytes(Edited("tool-base.xml", "CTx Touch Panel", "Zweites Panel"));
+			byte[] second = File.ReadAllBytes(Path.Combine(Ui.Dir, "tool-base.xml"));
+			byte[] rejected = Encoding.UTF8.GetBytes(LkUiKonstanten.strAutorizeRejected);
+			string asked = null;
+			List<string> names = new List<string>();
+			using (UdpClient discovered = new UdpClient(new IPEndPoint(IPAddress.Loopback, port)))
+			using (UdpClient other = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+			{
+				// another tool answers before the one on the discovery port; the first listed is asked to sync
+				new Thread(() =>
+				{
+					try
+					{
+						IPEndPoint plugin = new IPEndPoint(IPAddress.Any, 0);
+						discovered.Receive(ref plugin);
+						other.Send(first, first.Length, plugin);
+						discovered.Send(second, second.Length, plugin);
+						asked = Encoding.UTF8.GetString(other.Receive(ref plugin));
+						other.Send(rejected, rejected.Length, plugin);
+					}
+					catch (Exception) { }
+				}) { IsBackground = true }.Start();
+				Ui.Run(() => Program.Open(SyncedDevice()),
+					Ui.On<FormLkUiPluginDialog>(d => Ui.Click(d, "buttonLookForServers")),
+					Ui.On<FormLkUiPluginDialog>(Listed, d =>
+					{
+						foreach (ListViewItem item in Ui.Field<ListView>(d, "listViewServers").Items) names.Add(item.Text);
+						Ui.Click(d, "buttonSynchronizeWithSelectedServer");
+					}),
+					Ui.Message(text => Assert.Equal(LkUiStrings.sTextSynchronisierenAbbruchUDPVerbindung_Val, text)),
+					Ui.On<FormLkUiPluginDialog>(d => !Listed(d), d => Ui.Click(d, "buttonOk")));
+			}
+			Assert.Equal(new[] { "Zweites Panel", "CTx Touch Panel" }, names);
+			Assert.Equal(LkUiKonstanten.strAutorizeSelected, asked);
 		}
 
 		[Fact]
