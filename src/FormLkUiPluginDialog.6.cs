@@ -465,6 +465,14 @@ namespace ZALNOVIO.CTxPlugin1
                                 ms.Flush();
                                 Application.DoEvents();
                                 System.Threading.Thread.Sleep(150);
+                                // weitere Teile der Antwort abwarten, bis das Wurzelelement geschlossen ist
+                                n = 0;
+                                while (!stream.DataAvailable && n < 100 && !Encoding.UTF8.GetString(ms.ToArray()).Contains("</" + LkUiKonstanten.sRootTag + ">"))
+                                {
+                                    System.Threading.Thread.Sleep(100);
+                                    Application.DoEvents();
+                                    n++;
+                                }
                             }
                             while ( stream.DataAvailable );
 
@@ -476,12 +484,15 @@ namespace ZALNOVIO.CTxPlugin1
                             string sPathSchema = Path.GetDirectoryName(sPath) + "\\ELKAKNXSync2.xsd";
                           
                             // Stream speichern und in Datei schreiben
-                            using (FileStream fs = new FileStream(Path.GetDirectoryName(sPath) + "\\" +
-                                Path.GetFileNameWithoutExtension(sPathSchema) + "Test.xml", FileMode.Create))
+                            if ( m_fDebugFileAusgabe )
                             {
-                                ms.Position = 0;
-                                ms.WriteTo(fs);
-                                fs.Flush();
+                                using (FileStream fs = new FileStream(Path.GetDirectoryName(sPath) + "\\" +
+                                    Path.GetFileNameWithoutExtension(sPathSchema) + "Test.xml", FileMode.Create))
+                                {
+                                    ms.Position = 0;
+                                    ms.WriteTo(fs);
+                                    fs.Flush();
+                                }
                             }
 
                             ms.Position = 0;
@@ -508,34 +519,36 @@ namespace ZALNOVIO.CTxPlugin1
                                 // receive notification for any validation errors
                                 // in the XML document.
                                 xmlReceived.Load(xmlReaderValidating);
+
+                                if ( m_fDebugFileAusgabe )
+                                {
+                                    xmlReceived.Save(Path.GetDirectoryName(sPath) + "\\" + Path.GetFileNameWithoutExtension(sPathSchema) + "EmpfangenRoh.xml");
+                                }
+
+                                // Daten holen die Gruppenadressenansicht: Baum, Liste; Adressierung Dreierebenen, Zweiebenen
+                                ReadGroupAddressStyleFromXML(xmlReceived);
+
+                                showMsg(LkUiStrings.sTextObjekteauswerten_Val);
+
+                                ReadKNXObjectsFromXML(xmlReceived);
+                            
+                                showMsg(LkUiStrings.sTextGruppenadressenauswerten_Val);
+
+                                // lese Ebene aller GroupRanges in XML
+                                ReadRangesFromXML(xmlReceived);
+                                ReadSubGroupsFromXML(xmlReceived);
+
+                                showMsg(LkUiStrings.sTextAuswertungvollständig_Val);
+
+                                fShowWindow = true;
                             }
                             catch (Exception ex)
                             {
-                                // Error in XML Schema -> pass execption to caller
-                                throw new Exception(ex.Message);
+                                // Fehler in den Daten des Tools -> melden, kein Synchronisationsfenster
+                                Log_Error(ex.ToString());
+                                MessageBox.Show(LkUiStrings.sTextSynchronisierenFehlerDaten_Val + "\r\n" + ex.Message, LkUiStrings.sTextSynchronisierung_Val);
+                                showMsg(LkUiStrings.sTextSynchronisierenFehlerDaten_Val);
                             }
-
-                            if ( m_fDebugFileAusgabe )
-                            {
-                                xmlReceived.Save(Path.GetDirectoryName(sPath) + "\\" + Path.GetFileNameWithoutExtension(sPathSchema) + "EmpfangenRoh.xml");
-                            }
-
-                            // Daten holen die Gruppenadressenansicht: Baum, Liste; Adressierung Dreierebenen, Zweiebenen
-                            ReadGroupAddressStyleFromXML(xmlReceived);
-
-                            showMsg(LkUiStrings.sTextObjekteauswerten_Val);
-
-                            ReadKNXObjectsFromXML(xmlReceived);
-                            
-                            showMsg(LkUiStrings.sTextGruppenadressenauswerten_Val);
-
-                            // lese Ebene aller GroupRanges in XML
-                            ReadRangesFromXML(xmlReceived);
-                            ReadSubGroupsFromXML(xmlReceived);
-
-                            showMsg(LkUiStrings.sTextAuswertungvollständig_Val);
-
-                            fShowWindow = true;
                         }
                         else
                         {

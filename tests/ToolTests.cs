@@ -221,6 +221,8 @@ namespace CTxPlugin1.Tests
 		public void SynchronizeReceivesTheToolsDataAndShowsBothTrees()
 		{
 			OpenDialogTests.FirstStart();
+			string debugFile = Path.Combine(Ui.Dir, "ELKAKNXSync2Test.xml");
+			File.Delete(debugFile);
 			Tool tool = Start(Options(false), null, null, Path.GetTempFileName());
 			List<string> ets = null, fromTool = null;
 			Synchronize(SyncedDevice(), tool, Ui.On<FormSync>(sync =>
@@ -237,6 +239,68 @@ namespace CTxPlugin1.Tests
 				"0/0/2 : Dimmen Wohnzimmer", "2:Temperatur Istwert", "2/0/1 : Temperatur Schlafzimmer", "Gruppenadressen", "0 : Zentral", "0/0 : Licht",
 				"0/0/1 : Licht Wohnzimmer : 1 bit", "0/0/2 : Dimmen Wohnzimmer : 1 Byte", "2 : Obergeschoss", "2/0 : Schlafzimmer",
 				"2/0/1 : Temperatur Schlafzimmer : 2 Byte", "Projekt-Gruppenadressen" }, fromTool);
+			Assert.False(File.Exists(debugFile));
+		}
+
+		[Fact]
+		public void ToolDataSentInPartsIsReadToItsEnd()
+		{
+			OpenDialogTests.FirstStart();
+			int port = Options(false);
+			byte[] baseData = File.ReadAllBytes(Path.Combine(Ui.Dir, "tool-base.xml"));
+			byte[] ready = Encoding.UTF8.GetBytes(LkUiKonstanten.strAutorizeServerAccepted);
+			byte[] sync = File.ReadAllBytes(Path.Combine(Ui.Dir, "tool-sync.xml"));
+			List<string> fromTool = null;
+			using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port)))
+			{
+				TcpListener tcp = new TcpListener(IPAddress.Loopback, port);
+				tcp.Start();
+				// a tool whose sync data comes in two parts a second apart
+				new Thread(() =>
+				{
+					try
+					{
+						IPEndPoint plugin = new IPEndPoint(IPAddress.Any, 0);
+						udp.Receive(ref plugin);
+						udp.Send(baseData, baseData.Length, plugin);
+						udp.Receive(ref plugin);
+						udp.Send(ready, ready.Length, plugin);
+						using (TcpClient client = tcp.AcceptTcpClient())
+						{
+							client.GetStream().Write(sync, 0, sync.Length / 2);
+							Thread.Sleep(1000);
+							client.GetStream().Write(sync, sync.Length / 2, sync.Length - sync.Length / 2);
+							client.GetStream().ReadByte();
+						}
+					}
+					catch (Exception) { }
+				}) { IsBackground = true }.Start();
+				try
+				{
+					Ui.Run(() => Program.Open(SyncedDevice()),
+						Ui.On<FormLkUiPluginDialog>(d => Ui.Click(d, "buttonLookForServers")),
+						Ui.On<FormLkUiPluginDialog>(Listed, d => Ui.Click(d, "buttonSynchronizeWithSelectedServer")),
+						Ui.On<FormSync>(s =>
+						{
+							fromTool = Nodes(Ui.Field<TreeView>(s, "treeViewTool").Nodes);
+							Ui.Click(s, "buttonOk");
+						}),
+						Ui.On<FormLkUiPluginDialog>(d => !Listed(d), d => Ui.Click(d, "buttonOk")));
+				}
+				finally
+				{
+					tcp.Stop();
+				}
+			}
+			Assert.Equal(17, fromTool.Count);
+		}
+
+		[Fact]
+		public void MalformedToolDataGivesTheDataErrorAndNoSyncWindow()
+		{
+			OpenDialogTests.FirstStart();
+			Tool tool = Start(Options(false), null, Edited("tool-sync.xml", "</GroupAddressList>", "</GroupAdressList>"), Path.GetTempFileName());
+			Synchronize(SyncedDevice(), tool, Ui.Message(text => Assert.StartsWith(LkUiStrings.sTextSynchronisierenFehlerDaten_Val, text)));
 		}
 
 		[Fact]
