@@ -363,6 +363,7 @@ namespace ZALNOVIO.CTxPlugin1
                 }
                 catch (Exception ex)
                 {
+                    nActiveIndex = -1;  // kein gültiges Tool mehr aktiv
                     MessageBox.Show(ex.Message, LkUiStrings.sTextSynchronisierung_Val);
                     m_TimerProgress.Enabled = false;
                     buttonSynchronizeWithSelectedServer.Enabled = false;
@@ -628,6 +629,10 @@ namespace ZALNOVIO.CTxPlugin1
             }
 
             m_WindowSync.ClearTreeViews();
+            if (m_ClientTCP != null)
+            {
+                m_ClientTCP.Close();
+            }
             tableLayoutPanelProperties.Controls.Clear();
             buttonSynchronizeWithSelectedServer.Enabled = false;
 
