@@ -126,6 +126,7 @@ namespace ZALNOVIO.CTxPlugin1
             LkUiStrings.sTextSynchronisierenFehlerVerbindung_Val = spr.GetValue("sTextSynchronisierenFehlerVerbindung");
             LkUiStrings.sTextSynchronisierenFehlerUDPVerbindung_Val = spr.GetValue("sTextSynchronisierenFehlerUDPVerbindung");
             LkUiStrings.sTextSynchronisierenAbbruchUDPVerbindung_Val = spr.GetValue("sTextSynchronisierenAbbruchUDPVerbindung");
+            LkUiStrings.sTextSynchronisierenFehlerTCPVerbindung_Val = spr.GetValue("sTextSynchronisierenFehlerTCPVerbindung");
             LkUiStrings.sTextMsgSyncDatenuebernahme_Val = spr.GetValue("sTextMsgSyncDatenuebernahme");
             LkUiStrings.sTextMsgSyncDatenuebernahmeFehler_Val = spr.GetValue("sTextMsgSyncDatenuebernahmeFehler");
             LkUiStrings.sTextMsgSyncKonflikte_Val = spr.GetValue("sTextMsgSyncKonflikte");

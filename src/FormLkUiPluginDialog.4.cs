@@ -104,10 +104,10 @@ namespace ZALNOVIO.CTxPlugin1
                     {
                         if (g.GroupAddress.Value == sgProjectingTool.GroupAddress.Value)
                         {
-                            s = s + "   :   " + LkUiStrings.sTextProjektierungstool_Val + ": " + sgProjectingTool.Transport.Type + "\r\n";
+                            s = s + "   :   " + LkUiStrings.sTextProjektierungstool_Val + ": " + sgProjectingTool.Transport.Type;
                         }
                     }
-                    sl.Add(s);
+                    sl.Add(s + "\r\n");
                 }
             }
             if (sl.Count > idxConflictLine)
@@ -206,9 +206,9 @@ namespace ZALNOVIO.CTxPlugin1
                 m_SyncData_ETS.BN.Data.groupstyle = (int)LkTEnumGroupAddressStyle.gasThreeLevel;
             }
             bGo = ReadKNXDeviceObjectsFromETS();
-            bGo = ReadGroupAddressesFromETS();
-            bGo = ReadAssociatedObjectsFromETS();
-            bGo = readProjectPartsFromETS();
+            bGo &= ReadGroupAddressesFromETS();
+            bGo &= ReadAssociatedObjectsFromETS();
+            bGo &= readProjectPartsFromETS();
             showMsg(LkUiStrings.sTextFertig_Val);
             Log_Info("Function " + new StackFrame().GetMethod().Name + "(...) Ende");
             return bGo;
@@ -364,7 +364,7 @@ namespace ZALNOVIO.CTxPlugin1
                 {
                     foreach (GroupAddress GA in mg.GroupAddresses)
                     {
-                        bGo = ProcessGroupAddress(GA);
+                        bGo &= ProcessGroupAddress(GA);
                     }
                 }
                 else
@@ -382,7 +382,7 @@ namespace ZALNOVIO.CTxPlugin1
                         mgRange.Ranges.Add(midgRange);
                         foreach (GroupAddress GA in midg.GroupAddresses)
                         {
-                            bGo = ProcessGroupAddress(GA);
+                            bGo &= ProcessGroupAddress(GA);
                         }
                     }
                     mgRange.Ranges.Sort(LKRange.CompareByRangeStart);

@@ -466,6 +466,7 @@ namespace ZALNOVIO.CTxPlugin1
                                         // Ungültiger Wert
                                         Log_Info("Ungültiger Wert: " + xmlattribute.Value + " - Attribut: " + xmlattribute.Name);
                                         showMsg("Invalid value: " + xmlattribute.Value + " - Attribute: " + xmlattribute.Name);                                        
+                                        continue;
                                     }
                                     kNXObject.GroupAddresses.Add(groupAdress);
                                 }
@@ -654,7 +655,7 @@ namespace ZALNOVIO.CTxPlugin1
             {
                 projektgroupadress.KnxObjects.Clear();
             }
-            m_SyncData_ETS.BN.Data.ProjectAssociationList.Clear();
+            m_SyncData_Tool.BN.Data.ProjectAssociationList.Clear();
             Log_Info("Function " + new System.Diagnostics.StackFrame().GetMethod().Name + "(...) Ende");
         }
         #endregion
