@@ -197,7 +197,7 @@ namespace CTxPlugin1.Tests
 			return texts;
 		}
 
-		/// <summary>Looks for the tool and synchronizes; the steps answer what follows, then the dialog ends with OK.</summary>
+		/// <summary>Looks for the tool and synchronizes; the steps answer what follows, then the dialog ends with OK and the tool, if given, stops.</summary>
 		internal static void Synchronize(DeviceClass device, Tool tool, params Func<Form, bool>[] steps)
 		{
 			List<Func<Form, bool>> all = new List<Func<Form, bool>>
@@ -213,7 +213,7 @@ namespace CTxPlugin1.Tests
 			}
 			finally
 			{
-				tool.Stop();
+				if (tool != null) tool.Stop();
 			}
 		}
 
@@ -277,15 +277,11 @@ namespace CTxPlugin1.Tests
 				}) { IsBackground = true }.Start();
 				try
 				{
-					Ui.Run(() => Program.Open(SyncedDevice()),
-						Ui.On<FormLkUiPluginDialog>(d => Ui.Click(d, "buttonLookForServers")),
-						Ui.On<FormLkUiPluginDialog>(Listed, d => Ui.Click(d, "buttonSynchronizeWithSelectedServer")),
-						Ui.On<FormSync>(s =>
-						{
-							fromTool = Nodes(Ui.Field<TreeView>(s, "treeViewTool").Nodes);
-							Ui.Click(s, "buttonOk");
-						}),
-						Ui.On<FormLkUiPluginDialog>(d => !Listed(d), d => Ui.Click(d, "buttonOk")));
+					Synchronize(SyncedDevice(), null, Ui.On<FormSync>(s =>
+					{
+						fromTool = Nodes(Ui.Field<TreeView>(s, "treeViewTool").Nodes);
+						Ui.Click(s, "buttonOk");
+					}));
 				}
 				finally
 				{
