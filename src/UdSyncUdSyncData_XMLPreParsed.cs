@@ -1,6 +1,0 @@
-using System.Xml.Serialization;
-using System.Net.Sockets;
-
-namespace ZALNOVIO.CTxPlugin1
-{
-}
