@@ -155,7 +155,7 @@ namespace ZALNOVIO.CTxPlugin1
 		{
 			KNXManufacturerID	= 0;
 			KNXAppNumber		= 0;
-			UnaryDeviceID		= "00000000-0000-0000-0000-000000000000";
+			UnaryDeviceID		= LkUiKonstanten.sEmptyGUID;
 			KNXAppVersion		= 0;
             
 			// String.Empty ist nicht Serialisierbar; daher hier ein Dummy ...
@@ -710,7 +710,7 @@ namespace ZALNOVIO.CTxPlugin1
 				XmlSerializerNamespaces	ns = new XmlSerializerNamespaces();
 				// An explicit namespace list replaces the xsi and xsd declarations the serializer
 				// adds by default, so the root declares only the sXSI prefix.
-				ns.Add( "sXSI", "http://www.w3.org/2001/XMLSchema-instance" );
+				ns.Add( "sXSI", LkUiKonstanten.sSchemaNameSpace );
 
 				Writer.Formatting		= System.Xml.Formatting.Indented;
 				Serializer.Serialize( Writer, BN, ns );
@@ -744,7 +744,7 @@ namespace ZALNOVIO.CTxPlugin1
 				// den Body in den MemoryStream schreiben
 				Writer					= new XmlTextWriter( sBody, System.Text.Encoding.UTF8 );
 				XmlSerializerNamespaces	ns = new XmlSerializerNamespaces();
-				ns.Add( "sXSI", "http://www.w3.org/2001/XMLSchema-instance" );
+				ns.Add( "sXSI", LkUiKonstanten.sSchemaNameSpace );
 
 				Writer.Formatting		= System.Xml.Formatting.Indented;
 				Serializer.Serialize( Writer, BN, ns );

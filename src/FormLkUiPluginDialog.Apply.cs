@@ -141,7 +141,7 @@ namespace ZALNOVIO.CTxPlugin1
 			Log_Info("Function " + new StackFrame().GetMethod().Name + "(...) Start");
 			bool flag = false;
 			DateTime now = DateTime.Now;
-			m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.SyncTimeStamp = now.ToString("yyyy-MM-dd, HH:mm:ss.fff");
+			m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.SyncTimeStamp = now.ToString(LkUiKonstanten.sSyncTimeStampFormat);
 			flag = SendDataToTool();
 			if (flag)
 			{

@@ -270,58 +270,58 @@ namespace ZALNOVIO.CTxPlugin1
                             break;
                     }
 
-                    switch (ioc.CommunicationObjectLength)
+                    switch ((LkTEnumObjectType)ioc.CommunicationObjectLength)
                     {
-                        case -1:
+                        case LkTEnumObjectType.otNone:
                             knxObject.Transport.Type = "";
                             break;
-                        case 0:
+                        case LkTEnumObjectType.ot1Bit:
                             knxObject.Transport.Type = "1 bit";
                             break;
-                        case 1:
+                        case LkTEnumObjectType.ot2Bit:
                             knxObject.Transport.Type = "2 bit";
                             break;
-                        case 2:
+                        case LkTEnumObjectType.ot3Bit:
                             knxObject.Transport.Type = "3 bit";
                             break;
-                        case 3:
+                        case LkTEnumObjectType.ot4Bit:
                             knxObject.Transport.Type = "4 bit";
                             break;
-                        case 4:
+                        case LkTEnumObjectType.ot5Bit:
                             knxObject.Transport.Type = "5 bit";
                             break;
-                        case 5:
+                        case LkTEnumObjectType.ot6Bit:
                             knxObject.Transport.Type = "6 bit";
                             break;
-                        case 6:
+                        case LkTEnumObjectType.ot7Bit:
                             knxObject.Transport.Type = "7 bit";
                             break;
 
-                        case 7:
+                        case LkTEnumObjectType.ot1Byte:
                             knxObject.Transport.Type = "1 Byte";
                             break;
-                        case 8:
+                        case LkTEnumObjectType.ot2Byte:
                             knxObject.Transport.Type = "2 Byte";
                             break;
-                        case 9:
+                        case LkTEnumObjectType.ot3Byte:
                             knxObject.Transport.Type = "3 Byte";
                             break;
-                        case 10:
+                        case LkTEnumObjectType.ot4Byte:
                             knxObject.Transport.Type = "4 Byte";
                             break;
-                        case 11:
+                        case LkTEnumObjectType.ot6Byte:
                             knxObject.Transport.Type = "6 Byte";
                             break;
-                        case 12:
+                        case LkTEnumObjectType.ot8Byte:
                             knxObject.Transport.Type = "8 Byte";
                             break;
-                        case 13:
+                        case LkTEnumObjectType.ot10Byte:
                             knxObject.Transport.Type = "10 Byte";
                             break;
-                        case 14:
+                        case LkTEnumObjectType.ot14Byte:
                             knxObject.Transport.Type = "14 Byte";
                             break;
-                        case 15:
+                        case LkTEnumObjectType.otVARDATA:
                             knxObject.Transport.Type = "VARDATA";
                             break;
                         default:
@@ -401,58 +401,58 @@ namespace ZALNOVIO.CTxPlugin1
             LKSubGroup sg = new LKSubGroup();
             sg.GroupAddress.Name = GA.Name;
             sg.GroupAddress.Value = (int)GA.GroupAddress;
-            switch (GA.CommunicationObjectLength)
+            switch ((LkTEnumObjectType)GA.CommunicationObjectLength)
             {
-                case -1:
+                case LkTEnumObjectType.otNone:
                     sg.Transport.Type = "";
                     break;
-                case 0:
+                case LkTEnumObjectType.ot1Bit:
                     sg.Transport.Type = "1 bit";
                     break;
-                case 1:
+                case LkTEnumObjectType.ot2Bit:
                     sg.Transport.Type = "2 bit";
                     break;
-                case 2:
+                case LkTEnumObjectType.ot3Bit:
                     sg.Transport.Type = "3 bit";
                     break;
-                case 3:
+                case LkTEnumObjectType.ot4Bit:
                     sg.Transport.Type = "4 bit";
                     break;
-                case 4:
+                case LkTEnumObjectType.ot5Bit:
                     sg.Transport.Type = "5 bit";
                     break;
-                case 5:
+                case LkTEnumObjectType.ot6Bit:
                     sg.Transport.Type = "6 bit";
                     break;
-                case 6:
+                case LkTEnumObjectType.ot7Bit:
                     sg.Transport.Type = "7 bit";
                     break;
 
-                case 7:
+                case LkTEnumObjectType.ot1Byte:
                     sg.Transport.Type = "1 Byte";
                     break;
-                case 8:
+                case LkTEnumObjectType.ot2Byte:
                     sg.Transport.Type = "2 Byte";
                     break;
-                case 9:
+                case LkTEnumObjectType.ot3Byte:
                     sg.Transport.Type = "3 Byte";
                     break;
-                case 10:
+                case LkTEnumObjectType.ot4Byte:
                     sg.Transport.Type = "4 Byte";
                     break;
-                case 11:
+                case LkTEnumObjectType.ot6Byte:
                     sg.Transport.Type = "6 Byte";
                     break;
-                case 12:
+                case LkTEnumObjectType.ot8Byte:
                     sg.Transport.Type = "8 Byte";
                     break;
-                case 13:
+                case LkTEnumObjectType.ot10Byte:
                     sg.Transport.Type = "10 Byte";
                     break;
-                case 14:
+                case LkTEnumObjectType.ot14Byte:
                     sg.Transport.Type = "14 Byte";
                     break;
-                case 15:
+                case LkTEnumObjectType.otVARDATA:
                     sg.Transport.Type = "VARDATA";
                     break;
                 default:
@@ -534,58 +534,58 @@ namespace ZALNOVIO.CTxPlugin1
                                 break;
                         }
 
-                        switch (ioc.CommunicationObjectLength)
+                        switch ((LkTEnumObjectType)ioc.CommunicationObjectLength)
                         {
-                            case -1:
+                            case LkTEnumObjectType.otNone:
                                 knxObject.Transport.Type = "";
                                 break;
-                            case 0:
+                            case LkTEnumObjectType.ot1Bit:
                                 knxObject.Transport.Type = "1 bit";
                                 break;
-                            case 1:
+                            case LkTEnumObjectType.ot2Bit:
                                 knxObject.Transport.Type = "2 bit";
                                 break;
-                            case 2:
+                            case LkTEnumObjectType.ot3Bit:
                                 knxObject.Transport.Type = "3 bit";
                                 break;
-                            case 3:
+                            case LkTEnumObjectType.ot4Bit:
                                 knxObject.Transport.Type = "4 bit";
                                 break;
-                            case 4:
+                            case LkTEnumObjectType.ot5Bit:
                                 knxObject.Transport.Type = "5 bit";
                                 break;
-                            case 5:
+                            case LkTEnumObjectType.ot6Bit:
                                 knxObject.Transport.Type = "6 bit";
                                 break;
-                            case 6:
+                            case LkTEnumObjectType.ot7Bit:
                                 knxObject.Transport.Type = "7 bit";
                                 break;
 
-                            case 7:
+                            case LkTEnumObjectType.ot1Byte:
                                 knxObject.Transport.Type = "1 Byte";
                                 break;
-                            case 8:
+                            case LkTEnumObjectType.ot2Byte:
                                 knxObject.Transport.Type = "2 Byte";
                                 break;
-                            case 9:
+                            case LkTEnumObjectType.ot3Byte:
                                 knxObject.Transport.Type = "3 Byte";
                                 break;
-                            case 10:
+                            case LkTEnumObjectType.ot4Byte:
                                 knxObject.Transport.Type = "4 Byte";
                                 break;
-                            case 11:
+                            case LkTEnumObjectType.ot6Byte:
                                 knxObject.Transport.Type = "6 Byte";
                                 break;
-                            case 12:
+                            case LkTEnumObjectType.ot8Byte:
                                 knxObject.Transport.Type = "8 Byte";
                                 break;
-                            case 13:
+                            case LkTEnumObjectType.ot10Byte:
                                 knxObject.Transport.Type = "10 Byte";
                                 break;
-                            case 14:
+                            case LkTEnumObjectType.ot14Byte:
                                 knxObject.Transport.Type = "14 Byte";
                                 break;
-                            case 15:
+                            case LkTEnumObjectType.otVARDATA:
                                 knxObject.Transport.Type = "VARDATA";
                                 break;
                             default:

@@ -62,7 +62,7 @@ namespace ZALNOVIO.CTxPlugin1
                 item.Tag = uslEntry;
                 item.Selected = uslEntry.Active;
                 // Defaultlayout hat den Namen aber keine ID
-                if (uslEntry.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.UnaryDeviceID == "00000000-0000-0000-0000-000000000000")
+                if (uslEntry.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.UnaryDeviceID == LkUiKonstanten.sEmptyGUID)
                 {
                     sMsg = LkUiStrings.slistViewServersColumns2DefaultText_Val;
                 }
@@ -322,12 +322,12 @@ namespace ZALNOVIO.CTxPlugin1
                     Log_Info("Sende...");
                     if (!m_fErrorUDP)
                     {
-                        SendMessage1(UDPClient, uslEntry.Server, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync><SyncOK Value=true /></ZALNOVIO.ETT.KNXSync>");
+                        SendMessage1(UDPClient, uslEntry.Server, LkUiKonstanten.strAutorizeSelected);
                     }
 
                     while (!m_messageSent && !m_fErrorUDP) System.Threading.Thread.Sleep(5);
-                    showMsg("Gesendet:\r\n<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync><SyncOK Value=true /></ZALNOVIO.ETT.KNXSync>");
-                    Log_Info("Gesendet:\r\n<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync><SyncOK Value=true /></ZALNOVIO.ETT.KNXSync>");
+                    showMsg("Gesendet:\r\n" + LkUiKonstanten.strAutorizeSelected);
+                    Log_Info("Gesendet:\r\n" + LkUiKonstanten.strAutorizeSelected);
                     Log_Info("Adresse: " + m_SyncEP.Address.ToString() + " Port: " + m_SyncEP.Port.ToString());
 
                     Log_Info("Empfange...");
@@ -351,7 +351,7 @@ namespace ZALNOVIO.CTxPlugin1
 
                     string sReceivedData = Encoding.UTF8.GetString(m_ReceiveData);
 
-                    if (sReceivedData != "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync><SyncReady Value=true /></ZALNOVIO.ETT.KNXSync>")
+                    if (sReceivedData != LkUiKonstanten.strAutorizeServerAccepted)
                     {
                         nActiveIndex = -1;  // kein gültiges Tool mehr aktiv
 
@@ -399,10 +399,10 @@ namespace ZALNOVIO.CTxPlugin1
 
                     int nSize = 0;
                     byte[] bytes = new byte[] { };
-                    bytes = new byte[100000];
+                    bytes = new byte[LkUiKonstanten.nReceiveTCPBufferSize];
                     int n = 0;
 
-                    for (n = 0; n < 100000; n++)
+                    for (n = 0; n < LkUiKonstanten.nReceiveTCPBufferSize; n++)
                     {
                         bytes[n] = 0;
                     }
@@ -441,9 +441,9 @@ namespace ZALNOVIO.CTxPlugin1
                         while (!stream.DataAvailable)
                         {
                             Log_Info("Warte auf Daten");
-                            System.Threading.Thread.Sleep(100);
+                            System.Threading.Thread.Sleep(LkUiKonstanten.nReceiveTCPWaitTime);
                             System.Windows.Forms.Application.DoEvents();
-                            if (n > 100)
+                            if (n > LkUiKonstanten.nReceiveTCPWaitIterations)
                             {
                                 break;
                             }
@@ -456,21 +456,21 @@ namespace ZALNOVIO.CTxPlugin1
                             ms.SetLength(0);
                             do {
 
-                                for (n = 0; n < 100000; n++)
+                                for (n = 0; n < LkUiKonstanten.nReceiveTCPBufferSize; n++)
                                 {
                                     bytes[n] = 0;
                                 }
 
-                                nSize = stream.Read(bytes, 0, 100000);
+                                nSize = stream.Read(bytes, 0, LkUiKonstanten.nReceiveTCPBufferSize);
                                 ms.Write(bytes, 0, nSize);
                                 ms.Flush();
                                 Application.DoEvents();
-                                System.Threading.Thread.Sleep(150);
+                                System.Threading.Thread.Sleep(LkUiKonstanten.nReceiveTCPDelay);
                                 // weitere Teile der Antwort abwarten, bis das Wurzelelement geschlossen ist
                                 n = 0;
-                                while (!stream.DataAvailable && n < 100 && !Encoding.UTF8.GetString(ms.ToArray()).Contains("</" + LkUiKonstanten.sRootTag + ">"))
+                                while (!stream.DataAvailable && n < LkUiKonstanten.nReceiveTCPWaitIterations && !Encoding.UTF8.GetString(ms.ToArray()).Contains("</" + LkUiKonstanten.sRootTag + ">"))
                                 {
-                                    System.Threading.Thread.Sleep(100);
+                                    System.Threading.Thread.Sleep(LkUiKonstanten.nReceiveTCPWaitTime);
                                     Application.DoEvents();
                                     n++;
                                 }
@@ -482,7 +482,7 @@ namespace ZALNOVIO.CTxPlugin1
                             showMsg(LkUiStrings.sTextDatenauswerten_Val);
 
                             string sPath = this.GetType().Assembly.Location;
-                            string sPathSchema = Path.GetDirectoryName(sPath) + "\\ELKAKNXSync2.xsd";
+                            string sPathSchema = Path.GetDirectoryName(sPath) + "\\" + LkUiKonstanten.sXSDFile;
                           
                             // Stream speichern und in Datei schreiben
                             if ( m_fDebugFileAusgabe )

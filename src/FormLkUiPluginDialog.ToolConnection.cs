@@ -91,7 +91,7 @@ namespace ZALNOVIO.CTxPlugin1
             UIParameters MyUI = m_AppPrg.UIParameters;
             IDeviceParameters MyParameters = m_theDevice.DeviceParameters;
 
-            string strValue = time.ToString("yyyy-MM-dd, HH:mm:ss.fff");
+            string strValue = time.ToString(LkUiKonstanten.sSyncTimeStampFormat);
             foreach (UIParameter TopLevelParam in m_AppPrg.TopLevelParameters)
             {
                 if (TopLevelParam.Name == "ParameterNode")
@@ -241,10 +241,10 @@ namespace ZALNOVIO.CTxPlugin1
                 m_SyncEP = new IPEndPoint(m_DiscoveryAddress, m_nIPPort);
                 m_ReceiveData = Encoding.UTF8.GetBytes("<EMPTY>");
                 Log_Info ("Sende...");
-                SendMessage1(u, m_SyncEP, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync />"+"");
+                SendMessage1(u, m_SyncEP, LkUiKonstanten.strAutorize);
                 while (!m_messageSent && !m_fErrorUDP) System.Threading.Thread.Sleep(5);
-                showMsg("Gesendet:\r\n<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync />");
-                Log_Info("Gesendet:\r\n<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<ZALNOVIO.ETT.KNXSync />");
+                showMsg("Gesendet:\r\n" + LkUiKonstanten.strAutorize);
+                Log_Info("Gesendet:\r\n" + LkUiKonstanten.strAutorize);
                 showMsg("Empfange...");
                 Log_Info("Empfange...");
                 #endregion
@@ -398,7 +398,7 @@ namespace ZALNOVIO.CTxPlugin1
         private void ReadGroupAddressStyleFromXML(XmlDocument xmldoc)
         {
             Log_Info("Function " + new System.Diagnostics.StackFrame().GetMethod().Name + "(...) Start");
-            m_SyncData_Tool.BN.Data.groupstyle = -1;
+            m_SyncData_Tool.BN.Data.groupstyle = (int)LkTEnumGroupAddressStyle.gasUnknown;
             XmlNodeList xmlnodelist = xmldoc.GetElementsByTagName("Data");
             XmlNode xmlnodeData = xmlnodelist.Item(0); // only one <Data> - Tag 
             XmlAttributeCollection xmlattributecollectionData = xmlnodeData.Attributes;

@@ -140,10 +140,10 @@ namespace ZALNOVIO.CTxPlugin1
             m_fUDPWaitingTimerElapsed = false;
 
             //Vorbelegung default Werte
-            m_sDefaultLCID = "1031";
-            m_IPConnectionMode = LkTEnumIPConnectionMode.icmLocalHost;
-            m_nIPPort = 43434;
-            m_fDebugFileAusgabe = false;
+            m_sDefaultLCID = LkUiKonstanten.sDefaultDefaultLCID;
+            m_IPConnectionMode = LkUiKonstanten.IPConnectionMode;
+            m_nIPPort = LkUiKonstanten.nIPPort;
+            m_fDebugFileAusgabe = LkUiKonstanten.fDebugFileAusgabe;
 
 
             //

@@ -45,10 +45,10 @@ namespace ZALNOVIO.CTxPlugin1
 			this.labelStart.Text          = versionInfo;
 			
 			//load jpgImage
-			string strSplashPath = Path.ChangeExtension(this.GetType().Assembly.Location,"jpg");
+			string strSplashPath = Path.ChangeExtension(this.GetType().Assembly.Location,LkUiKonstanten.sSplashImageExtension);
 			// For example, a path ending Plugin.dll first becomes Plugin.jpg and then
 			// PluginSplash.jpg in the same folder; that file must exist or Load throws.
-			strSplashPath = strSplashPath.Insert(strSplashPath.LastIndexOf('.'),"Splash");
+			strSplashPath = strSplashPath.Insert(strSplashPath.LastIndexOf('.'),LkUiKonstanten.sSplashImageNameAddition);
 			
 			
 			pictureBox1.Load(strSplashPath);

@@ -136,9 +136,9 @@ namespace ZALNOVIO.CTxPlugin1
 			int middleGroup = 0;
 			string addressText = "";
 			string nodeText = "";
-			switch (syncData.BN.Data.groupstyle)
+			switch ((LkTEnumGroupAddressStyle)syncData.BN.Data.groupstyle)
 			{
-			case 1:
+			case LkTEnumGroupAddressStyle.gasThreeLevel:
 				mainGroup = 0;
 				middleGroup = 0;
 				addressText = "";
@@ -221,7 +221,7 @@ namespace ZALNOVIO.CTxPlugin1
 					}
 				}
 				break;
-			case 0:
+			case LkTEnumGroupAddressStyle.gasTwoLevel:
 				mainGroup = 0;
 				addressText = "";
 				nodeText = "";
@@ -294,7 +294,7 @@ namespace ZALNOVIO.CTxPlugin1
 					}
 				}
 				break;
-			case 3:
+			case LkTEnumGroupAddressStyle.gasFree:
 				foreach (LKKNXObject knxObject in syncData.BN.Data.DeviceObjects)
 				{
 					int imageIndex = 0;
@@ -368,7 +368,7 @@ namespace ZALNOVIO.CTxPlugin1
 					}
 				}
 				break;
-			case -1:
+			case LkTEnumGroupAddressStyle.gasUnknown:
 			{
 				string message = "unknown Groupaddressstyle: " + LkTEnumGroupAddressStyle.gasUnknown;
 				m_parent.Log_Error(message);

@@ -589,7 +589,7 @@ namespace ZALNOVIO.CTxPlugin1
     }
 
     [ComVisible(false)] 
-    [XmlRootAttribute(ElementName="ZALNOVIO.ETT.KNXSync", Namespace="http://www.plugin-vendor.example/ETT/ETS/Sync")]
+    [XmlRootAttribute(ElementName=LkUiKonstanten.sRootTag, Namespace="http://www.plugin-vendor.example/ETT/ETS/Sync")]
     public class BaseNode: ICloneable
     {
         public LKData Data;
@@ -659,7 +659,7 @@ public class SyncData : ICloneable
                 xmls = new System.Xml.Serialization.XmlSerializer(typeof(BaseNode));
                 xmlts = new System.Xml.XmlTextWriter(sDatei, System.Text.Encoding.UTF8);
                 System.Xml.Serialization.XmlSerializerNamespaces ns = new System.Xml.Serialization.XmlSerializerNamespaces();
-                ns.Add("sXSI", "http://www.w3.org/2001/XMLSchema-instance");
+                ns.Add("sXSI", LkUiKonstanten.sSchemaNameSpace);
                 xmlts.Formatting = System.Xml.Formatting.Indented;
                 xmls.Serialize(xmlts, BN, ns);
                 xmlts.Flush();
@@ -684,7 +684,7 @@ public class SyncData : ICloneable
                 xmls = new System.Xml.Serialization.XmlSerializer(typeof(BaseNode));
                 xmlts = new System.Xml.XmlTextWriter(mst, System.Text.Encoding.UTF8);
                 System.Xml.Serialization.XmlSerializerNamespaces ns = new System.Xml.Serialization.XmlSerializerNamespaces();
-                ns.Add("sXSI", "http://www.w3.org/2001/XMLSchema-instance");
+                ns.Add("sXSI", LkUiKonstanten.sSchemaNameSpace);
                 xmlts.Formatting = System.Xml.Formatting.Indented;
                 xmls.Serialize(xmlts, BN, ns);
 

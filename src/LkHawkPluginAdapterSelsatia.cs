@@ -85,7 +85,7 @@ namespace ZALNOVIO.CTxPlugin1
             if (!File.Exists(sLocalisationFile))
             {
                 sLocalisationFile = Path.GetDirectoryName(sFullPath) + "\\" + Path.GetFileNameWithoutExtension(sFullPath);
-                sLocalisationFile = sLocalisationFile + "_1031.xml"; // 1031 Deutsch
+                sLocalisationFile = sLocalisationFile + "_" + LkUiKonstanten.sDefaultDefaultLCID + ".xml";
             }
 
             // A new Sprachen still holds the SoftwareInfo defaults, which are the running
@@ -257,9 +257,9 @@ namespace ZALNOVIO.CTxPlugin1
 
         public SprachInfo()
         {
-            LCID = "1031";
-            EnglishName = "German";
-            NativeName = "Deutsch";
+            LCID = LkUiKonstanten.sDefaultDefaultLCID;
+            EnglishName = LkUiKonstanten.sDefaultEnglishName;
+            NativeName = LkUiKonstanten.sDefaultNativeName;
         }
 
 
