@@ -755,9 +755,8 @@ namespace ZALNOVIO.CTxPlugin1
 				// Header in "natives" UTF8 wechseln
 				// Postion wegen dem anschliessende Flush() aune schmerzen setzen
 				sBody.Position = 0;
-				byte[] a = new byte[ sBody.Length ];
 				// ToArray copies the whole buffer from offset 0 regardless of Position.
-				a = sBody.ToArray();
+				byte[] a = sBody.ToArray();
 				// Decodes the body with the same UTF-8 encoding the writer used; the following
 				// step encodes it back to bytes for sAll.
 				string s = System.Text.Encoding.UTF8.GetString( a );

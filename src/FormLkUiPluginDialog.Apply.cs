@@ -24,24 +24,20 @@ namespace ZALNOVIO.CTxPlugin1
 			m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups.Clear();
 			foreach (LKKNXObject config_Dev_Obj in m_SyncData_Tool.BN.Data.DeviceObjects)
 			{
-				LKKNXObject toolObject = config_Dev_Obj;
-				m_SyncData_Plugin.BN.Data.DeviceObjects.Add(new LKKNXObject(toolObject));
+				m_SyncData_Plugin.BN.Data.DeviceObjects.Add(new LKKNXObject(config_Dev_Obj));
 			}
 			foreach (LKRange etsRange in m_SyncData_ETS.BN.Data.GroupAddressList.Ranges)
 			{
-				LKRange sourceRange = etsRange;
-				LKRange copyRange = new LKRange(sourceRange);
-				foreach (LKRange subRange in sourceRange.Ranges)
+				LKRange copyRange = new LKRange(etsRange);
+				foreach (LKRange subRange in etsRange.Ranges)
 				{
-					LKRange sourceSubRange = subRange;
-					copyRange.Ranges.Add(new LKRange(sourceSubRange));
+					copyRange.Ranges.Add(new LKRange(subRange));
 				}
 				m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges.Add(copyRange);
 			}
 			foreach (LKSubGroup etsSubGroup in m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups)
 			{
-				LKSubGroup sourceSubGroup = etsSubGroup;
-				m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(sourceSubGroup));
+				m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(etsSubGroup));
 			}
 			using (List<LKRange>.Enumerator toolRangeEnum = m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.GetEnumerator())
 			{
@@ -85,50 +81,42 @@ namespace ZALNOVIO.CTxPlugin1
 			m_SyncData_ETS.BN.Data.DeviceObjects.Clear();
 			foreach (LKKNXObject deviceObject in m_SyncData_Plugin.BN.Data.DeviceObjects)
 			{
-				LKKNXObject pluginObject = deviceObject;
-				m_SyncData_ETS.BN.Data.DeviceObjects.Add(new LKKNXObject(pluginObject));
+				m_SyncData_ETS.BN.Data.DeviceObjects.Add(new LKKNXObject(deviceObject));
 			}
 			m_SyncData_ETS.BN.Data.GroupAddressList.Ranges.Clear();
 			foreach (LKRange pluginRange in m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges)
 			{
-				LKRange sourceRange = pluginRange;
-				LKRange copyRange = new LKRange(sourceRange);
-				foreach (LKRange subRange in sourceRange.Ranges)
+				LKRange copyRange = new LKRange(pluginRange);
+				foreach (LKRange subRange in pluginRange.Ranges)
 				{
-					LKRange sourceSubRange = subRange;
-					copyRange.Ranges.Add(new LKRange(sourceSubRange));
+					copyRange.Ranges.Add(new LKRange(subRange));
 				}
 				m_SyncData_ETS.BN.Data.GroupAddressList.Ranges.Add(copyRange);
 			}
 			m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Clear();
 			foreach (LKSubGroup subGroup in m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups)
 			{
-				LKSubGroup sourceSubGroup = subGroup;
-				m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(sourceSubGroup));
+				m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(subGroup));
 			}
 			m_SyncData_Tool.BN.Data.DeviceObjects.Clear();
 			foreach (LKKNXObject deviceObject2 in m_SyncData_Plugin.BN.Data.DeviceObjects)
 			{
-				LKKNXObject pluginObject = deviceObject2;
-				m_SyncData_Tool.BN.Data.DeviceObjects.Add(new LKKNXObject(pluginObject));
+				m_SyncData_Tool.BN.Data.DeviceObjects.Add(new LKKNXObject(deviceObject2));
 			}
 			m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.Clear();
 			foreach (LKRange pluginRange2 in m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges)
 			{
-				LKRange sourceRange = pluginRange2;
-				LKRange copyRange = new LKRange(sourceRange);
-				foreach (LKRange subRange in sourceRange.Ranges)
+				LKRange copyRange = new LKRange(pluginRange2);
+				foreach (LKRange subRange in pluginRange2.Ranges)
 				{
-					LKRange sourceSubRange = subRange;
-					copyRange.Ranges.Add(new LKRange(sourceSubRange));
+					copyRange.Ranges.Add(new LKRange(subRange));
 				}
 				m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.Add(copyRange);
 			}
 			m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Clear();
 			foreach (LKSubGroup subGroup2 in m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups)
 			{
-				LKSubGroup sourceSubGroup = subGroup2;
-				m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(sourceSubGroup));
+				m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(subGroup2));
 			}
 			DoDeleteProjectParts(m_SyncData_Tool.BN.Data.ProjectPart);
 			m_SyncData_Tool.BN.Data.ProjectPart = (LKProjectPart)m_SyncData_Plugin.BN.Data.ProjectPart.Clone();
@@ -139,10 +127,9 @@ namespace ZALNOVIO.CTxPlugin1
 		public bool doApply(object sender, EventArgs e)
 		{
 			Log_Info("Function " + new StackFrame().GetMethod().Name + "(...) Start");
-			bool flag = false;
 			DateTime now = DateTime.Now;
 			m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.SyncTimeStamp = now.ToString(LkUiKonstanten.sSyncTimeStampFormat);
-			flag = SendDataToTool();
+			bool flag = SendDataToTool();
 			if (flag)
 			{
 				flag = UpdateETS();
@@ -171,7 +158,7 @@ namespace ZALNOVIO.CTxPlugin1
 				foreach (LKRange mainRange in m_SyncData_ETS.BN.Data.GroupAddressList.Ranges)
 				{
 					bool mainGroupFound = false;
-					IEnumerator mainGroupEnum = ((IMainGroups)m_Project.MainGroups).GetEnumerator();
+					IEnumerator mainGroupEnum = m_Project.MainGroups.GetEnumerator();
 					try
 					{
 						while (mainGroupEnum.MoveNext())
@@ -194,10 +181,9 @@ namespace ZALNOVIO.CTxPlugin1
 					}
 					if (!mainGroupFound)
 					{
-						IMainGroup mai_Grp2;
 						try
 						{
-							mai_Grp2 = ((IMainGroups)m_Project.MainGroups).Add(getMainGroup(mainRange.RangeStart), mainRange.Name);
+							m_Project.MainGroups.Add(getMainGroup(mainRange.RangeStart), mainRange.Name);
 						}
 						catch (Exception ex)
 						{
@@ -209,7 +195,7 @@ namespace ZALNOVIO.CTxPlugin1
 					foreach (LKRange range in mainRange.Ranges)
 					{
 						bool middleGroupFound = false;
-						IEnumerator rangeMainGroupEnum = ((IMainGroups)m_Project.MainGroups).GetEnumerator();
+						IEnumerator rangeMainGroupEnum = m_Project.MainGroups.GetEnumerator();
 						try
 						{
 							while (rangeMainGroupEnum.MoveNext())
@@ -218,7 +204,7 @@ namespace ZALNOVIO.CTxPlugin1
 								Log_Info("Berarbeite ETS MaG " + Convert.ToInt32(mai_Grp3.Address) + " " + mai_Grp3.Name);
 								if (Convert.ToInt32(mai_Grp3.Address) == getMainGroup(range.RangeStart))
 								{
-									IEnumerator middleGroupEnum = ((IMiddleGroups)mai_Grp3.MiddleGroups).GetEnumerator();
+									IEnumerator middleGroupEnum = mai_Grp3.MiddleGroups.GetEnumerator();
 									try
 									{
 										while (middleGroupEnum.MoveNext())
@@ -249,7 +235,7 @@ namespace ZALNOVIO.CTxPlugin1
 										Log_Info("MiG der ETS DB hinzufügen zu MaG" + Convert.ToInt32(mai_Grp3.Address) + " " + mai_Grp3.Name);
 										try
 										{
-											IMiddleGroup mid_Grp2 = ((IMiddleGroups)mai_Grp3.MiddleGroups).Add(getMiddleGroup(range.RangeStart), range.Name);
+											mai_Grp3.MiddleGroups.Add(getMiddleGroup(range.RangeStart), range.Name);
 											Log_Info("MiG der ETS DB hinzugefügt");
 										}
 										catch (Exception ex2)
@@ -278,7 +264,7 @@ namespace ZALNOVIO.CTxPlugin1
 				{
 					bool groupAddressFound = false;
 					Log_Info("Tool-GA:" + Convert.ToString(getMainGroup(subGroup.GroupAddress.Value)) + "/" + Convert.ToString(getMiddleGroup(subGroup.GroupAddress.Value)) + "/" + Convert.ToString(getSubGroup(subGroup.GroupAddress.Value)));
-					IEnumerator mainGroupEnum = ((IMainGroups)m_Project.MainGroups).GetEnumerator();
+					IEnumerator mainGroupEnum = m_Project.MainGroups.GetEnumerator();
 					try
 					{
 						while (mainGroupEnum.MoveNext())
@@ -286,7 +272,7 @@ namespace ZALNOVIO.CTxPlugin1
 							IMainGroup mai_Grp4 = (IMainGroup)mainGroupEnum.Current;
 							if (Convert.ToInt32(mai_Grp4.Address) == getMainGroup(subGroup.GroupAddress.Value))
 							{
-								IEnumerator middleGroupEnum = ((IMiddleGroups)mai_Grp4.MiddleGroups).GetEnumerator();
+								IEnumerator middleGroupEnum = mai_Grp4.MiddleGroups.GetEnumerator();
 								try
 								{
 									while (middleGroupEnum.MoveNext())
@@ -294,7 +280,7 @@ namespace ZALNOVIO.CTxPlugin1
 										IMiddleGroup mid_Grp3 = (IMiddleGroup)middleGroupEnum.Current;
 										if (Convert.ToInt32(mid_Grp3.Address) == getMiddleGroup(subGroup.GroupAddress.Value))
 										{
-											IEnumerator groupAddressEnum = ((IGroupAddresses)mid_Grp3.GroupAddresses).GetEnumerator();
+											IEnumerator groupAddressEnum = mid_Grp3.GroupAddresses.GetEnumerator();
 											try
 											{
 												while (groupAddressEnum.MoveNext())
@@ -322,7 +308,7 @@ namespace ZALNOVIO.CTxPlugin1
 													Log_Info("Erzeuge GA " + Convert.ToString(getSubGroup(subGroup.GroupAddress.Value)));
 													try
 													{
-														IGroupAddress grpAddr = ((IGroupAddresses)mid_Grp3.GroupAddresses).Add(getSubGroup(subGroup.GroupAddress.Value), subGroup.GroupAddress.Name);
+														mid_Grp3.GroupAddresses.Add(getSubGroup(subGroup.GroupAddress.Value), subGroup.GroupAddress.Name);
 													}
 													catch (Exception ex3)
 													{
@@ -364,20 +350,19 @@ namespace ZALNOVIO.CTxPlugin1
 				UIParameters appPrgUiParms = m_AppPrg.UIParameters;
 				IDeviceParameters devPrgProps = m_theDevice.DeviceParameters;
 				LKKNXObject config_kObj = null;
-				IEnumerator commObjectEnum = ((IDeviceCommunicationObjects)m_theDevice.DeviceCommunicationObjects).GetEnumerator();
+				IEnumerator commObjectEnum = m_theDevice.DeviceCommunicationObjects.GetEnumerator();
 				try
 				{
 					while (commObjectEnum.MoveNext())
 					{
 						IDeviceCommunicationObject2 dev_CO = (IDeviceCommunicationObject2)commObjectEnum.Current;
-						config_kObj = null;
 						config_kObj = m_SyncData_ETS.BN.Data.DeviceObjects.Find((LKKNXObject co) => co.Number == dev_CO.CommunicationObjectNumber);
 						if (config_kObj != null)
 						{
 							if (!dev_CO.Visible)
 							{
 								IUIParameter param_Obj = dev_CO.CommunicationObject.ParentParameter;
-								string param_Path = param_Obj.get_Path((IDomBase)appPrgUiParms);
+								string param_Path = param_Obj.get_Path(appPrgUiParms);
 								IDeviceParameter objVisibility = GetDeviceParameterFromPath(param_Path, devPrgProps);
 								try
 								{
@@ -426,8 +411,7 @@ namespace ZALNOVIO.CTxPlugin1
 								dev_CO.ReadOnInitEnabled = config_kObj.Flags.IsReadOnInitEnabled;
 							}
 							EtecTransmissionPriority value = EtecTransmissionPriority.prioLow;
-							string priority = config_kObj.Transmission.Priority;
-							switch (priority)
+							switch (config_kObj.Transmission.Priority)
 							{
 							case "low":
 								value = EtecTransmissionPriority.prioLow;
@@ -446,17 +430,17 @@ namespace ZALNOVIO.CTxPlugin1
 							{
 								dev_CO.TransmissionPriority = value;
 							}
-							int count = ((IAssociations)dev_CO.Associations).Count;
+							int count = dev_CO.Associations.Count;
 							if (count > 0)
 							{
 								for (int i = count; i > 0; i--)
 								{
-									((IAssociation)((IAssociations)dev_CO.Associations)[i]).Delete();
+									dev_CO.Associations[i].Delete();
 								}
 							}
 							foreach (LKGroupAddress groupAddress in config_kObj.GroupAddresses)
 							{
-								IEnumerator allGroupAddressEnum = ((IAllGroupAddresses)m_Project.GroupAddresses).GetEnumerator();
+								IEnumerator allGroupAddressEnum = m_Project.GroupAddresses.GetEnumerator();
 								try
 								{
 									while (allGroupAddressEnum.MoveNext())
@@ -466,7 +450,7 @@ namespace ZALNOVIO.CTxPlugin1
 										{
 											try
 											{
-												((IAssociations)dev_CO.Associations).Add(grp_Addr2);
+												dev_CO.Associations.Add(grp_Addr2);
 											}
 											catch (Exception ex5)
 											{
@@ -526,7 +510,7 @@ namespace ZALNOVIO.CTxPlugin1
 								dev_CO.TransmissionPriority = dev_CO.CommunicationObject.TransmissionPriority;
 							}
 							IUIParameter param_Obj2 = dev_CO.CommunicationObject.ParentParameter;
-							string param_Path2 = param_Obj2.get_Path((IDomBase)appPrgUiParms);
+							string param_Path2 = param_Obj2.get_Path(appPrgUiParms);
 							IDeviceParameter objVisibility2 = GetDeviceParameterFromPath(param_Path2, devPrgProps);
 							try
 							{

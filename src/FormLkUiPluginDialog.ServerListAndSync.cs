@@ -126,15 +126,13 @@ namespace ZALNOVIO.CTxPlugin1
 
                 showBaseMetaDataParameter(sNameText, sToolText, sETSText, 5);
 
-                string sMfName = "";
-                sMfName = GetManufacturerNameFromID(uslEntrySelected.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.KNXManufacturerID);
+                string sMfName = GetManufacturerNameFromID(uslEntrySelected.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.KNXManufacturerID);
 
                 string sAppNumberStrHEX = Convert.ToString(uslEntrySelected.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.KNXAppNumber, 16).ToUpper();
 
                 string sAppVersionStrHEX = Convert.ToString(uslEntrySelected.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.KNXAppVersion, 16).ToUpper();
                 
-                string sETSMfName = "";
-                sETSMfName = GetManufacturerNameFromID( m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.KNXManufacturerID);
+                string sETSMfName = GetManufacturerNameFromID( m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.KNXManufacturerID);
 
                 string sETSAppNumberStrHEX = Convert.ToString(m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.KNXAppNumber, 16).ToUpper();
 
@@ -317,7 +315,7 @@ namespace ZALNOVIO.CTxPlugin1
                 {
                     // Listener auf dem lokalen Interface mit dem auf dem Tool eingestellten Port
                     UdpClient UDPClient = new UdpClient(uslEntry.LocalEndpoint);
-                    m_ReceiveData = Encoding.UTF8.GetBytes("<EMPTY>");;
+                    m_ReceiveData = Encoding.UTF8.GetBytes("<EMPTY>");
 
                     Log_Info("Sende...");
                     if (!m_fErrorUDP)
@@ -398,8 +396,7 @@ namespace ZALNOVIO.CTxPlugin1
                     MemoryStream ms = new MemoryStream();
 
                     int nSize = 0;
-                    byte[] bytes = new byte[] { };
-                    bytes = new byte[LkUiKonstanten.nReceiveTCPBufferSize];
+                    byte[] bytes = new byte[LkUiKonstanten.nReceiveTCPBufferSize];
                     int n = 0;
 
                     for (n = 0; n < LkUiKonstanten.nReceiveTCPBufferSize; n++)
@@ -685,7 +682,7 @@ namespace ZALNOVIO.CTxPlugin1
 
             string[] aBuffer = sEncodingName.Split(new[] { ';' });
 
-            string sCSVFilePath = Path.ChangeExtension(this.GetType().Assembly.Location, "eta"); ;
+            string sCSVFilePath = Path.ChangeExtension(this.GetType().Assembly.Location, "eta");
             string sLangFilePath = "";
 
             Sprachen spFile = new Sprachen();

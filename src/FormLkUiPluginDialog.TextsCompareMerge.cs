@@ -302,8 +302,7 @@ namespace ZALNOVIO.CTxPlugin1
                 mgrPluginToChange = new LKRange(mgrETS);
                 foreach (LKRange migrETS in mgrETS.Ranges)
                 {
-                    migrPluginToChange = migrETS;
-                    mgrPluginToChange.Ranges.Add(new LKRange(migrPluginToChange));
+                    mgrPluginToChange.Ranges.Add(new LKRange(migrETS));
                 }
                 this.m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges.Add(mgrPluginToChange);
             }
@@ -316,8 +315,6 @@ namespace ZALNOVIO.CTxPlugin1
             
             foreach (LKRange magr in this.m_SyncData_Tool.BN.Data.GroupAddressList.Ranges)
             {
-                mgrPluginToChange = null;
-
                 // given a last range: ete 0 - 6 - 10 -9 -8 -7 
                 //magr.first = 6 and magr.last=9
 
@@ -332,8 +329,7 @@ namespace ZALNOVIO.CTxPlugin1
                     mgrPluginToChange = new LKRange(magr);
                     foreach (LKRange migr in magr.Ranges)
                     {
-                        migrPluginToChange = migr;
-                        mgrPluginToChange.Ranges.Add(new LKRange(migrPluginToChange));
+                        mgrPluginToChange.Ranges.Add(new LKRange(migr));
                     }
                     this.m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges.Add(mgrPluginToChange);
                 }
@@ -341,7 +337,6 @@ namespace ZALNOVIO.CTxPlugin1
                 {
                     foreach (LKRange migr in magr.Ranges)
                     {
-                        migrPluginToChange = null;
                         migrPluginToChange = mgrPluginToChange.Ranges.Find(l => l.RangeEnd == migr.RangeEnd);
                         if (migrPluginToChange == null)
                         {
@@ -353,7 +348,6 @@ namespace ZALNOVIO.CTxPlugin1
 
             foreach (LKSubGroup sgrTool in this.m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups)
             {
-                sgrPluginToChange = null;
                 sgrPluginToChange = this.m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Find(l => l.GroupAddress.Value == sgrTool.GroupAddress.Value);
 
                 if (sgrPluginToChange == null)
@@ -393,56 +387,46 @@ namespace ZALNOVIO.CTxPlugin1
         {
             Log_Info("Function " + new System.Diagnostics.StackFrame().GetMethod().Name + "(...) Start");
             this.m_SyncData_ETS.BN.Data.DeviceObjects.Clear();
-            LKKNXObject oPluginSyncDataCopy;
             foreach (LKKNXObject oPluginSyncData in this.m_SyncData_Plugin.BN.Data.DeviceObjects)
             {
-                oPluginSyncDataCopy = oPluginSyncData;
-                this.m_SyncData_ETS.BN.Data.DeviceObjects.Add(new LKKNXObject(oPluginSyncDataCopy));
+                this.m_SyncData_ETS.BN.Data.DeviceObjects.Add(new LKKNXObject(oPluginSyncData));
             }
             this.m_SyncData_ETS.BN.Data.GroupAddressList.Ranges.Clear();
-            LKRange mgrPluginCopy, migrPluginCopy;
+            LKRange mgrPluginCopy;
             foreach (LKRange mgrPlugin in this.m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges)
             {
-                mgrPluginCopy = mgrPlugin;
                 mgrPluginCopy = new LKRange(mgrPlugin);
                 foreach (LKRange migrPlugin in mgrPlugin.Ranges)
                 {
-                    migrPluginCopy = migrPlugin;
-                    mgrPluginCopy.Ranges.Add(new LKRange(migrPluginCopy));
+                    mgrPluginCopy.Ranges.Add(new LKRange(migrPlugin));
                 }
                 this.m_SyncData_ETS.BN.Data.GroupAddressList.Ranges.Add(mgrPluginCopy);
             }
             this.m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Clear();
-            LKSubGroup lksgrPluginCopy;
             foreach (LKSubGroup lksgrPlugin in this.m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups)
             {
-                lksgrPluginCopy = lksgrPlugin;
-                this.m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(lksgrPluginCopy));
+                this.m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(lksgrPlugin));
             }
 
             this.m_SyncData_Tool.BN.Data.DeviceObjects.Clear();
             foreach (LKKNXObject oPluginSyncData in this.m_SyncData_Plugin.BN.Data.DeviceObjects)
             {
-                oPluginSyncDataCopy = oPluginSyncData;
-                this.m_SyncData_Tool.BN.Data.DeviceObjects.Add(new LKKNXObject(oPluginSyncDataCopy));
+                this.m_SyncData_Tool.BN.Data.DeviceObjects.Add(new LKKNXObject(oPluginSyncData));
             }
             this.m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.Clear();
             foreach (LKRange mgrPlugin in this.m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges)
             {
-                mgrPluginCopy = mgrPlugin;
                 mgrPluginCopy = new LKRange(mgrPlugin);
                 foreach (LKRange migrPlugin in mgrPlugin.Ranges)
                 {
-                    migrPluginCopy = migrPlugin;
-                    mgrPluginCopy.Ranges.Add(new LKRange(migrPluginCopy));
+                    mgrPluginCopy.Ranges.Add(new LKRange(migrPlugin));
                 }
                 this.m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.Add(mgrPluginCopy);
             }
             this.m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Clear();
             foreach (LKSubGroup lksgrPlugin in this.m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups)
             {
-                lksgrPluginCopy = lksgrPlugin;
-                this.m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(lksgrPluginCopy));
+                this.m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(lksgrPlugin));
             }
 
             this.m_SyncData_Tool.BN.Data.ProjectAssociationList.Clear();

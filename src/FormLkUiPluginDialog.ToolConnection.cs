@@ -122,7 +122,6 @@ namespace ZALNOVIO.CTxPlugin1
                 return;
             }
 
-            UdpClient u = (UdpClient)ar.AsyncState;
             m_TimerUDPError.Enabled = false;
             m_messageSent = true;
             Log_Intern ("Function " + new System.Diagnostics.StackFrame().GetMethod().Name + "(...) Ende");

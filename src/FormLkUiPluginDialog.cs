@@ -262,17 +262,15 @@ namespace ZALNOVIO.CTxPlugin1
 
             foreach (IPAddress address in hostInfoList)
             {
-                IPAddress curadr = address;
-                if (curadr.GetAddressBytes().Length == 4)
+                if (address.GetAddressBytes().Length == 4)
                 {
-                    m_listIpAddresses.Add(curadr);
+                    m_listIpAddresses.Add(address);
                 }
             }
 
             foreach (IPAddress address in m_listIpAddresses)
             {
-                IPAddress curadr = address;
-                comboBoxIPAddresses.Items.Add(curadr);
+                comboBoxIPAddresses.Items.Add(address);
             }
             comboBoxIPAddresses.SelectedIndex = 0;
 
@@ -393,8 +391,7 @@ namespace ZALNOVIO.CTxPlugin1
             m_alBufferDeviceParameter.Clear();
             for (int i = 1; i <= iDeviceParametersCount; i++)
             {
-                object oi = i;
-                IDeviceParameter dp = (IDeviceParameter)DevParms[oi];
+                IDeviceParameter dp = (IDeviceParameter)DevParms[i];
                 if (dp != null)
                 {
                     string path = dp.get_Path(DevParms);
@@ -464,8 +461,7 @@ namespace ZALNOVIO.CTxPlugin1
             m_alBufferDeviceObjects.Clear();
             for (int i = 1; i <= intDeviceObjectsCaunt; i++)
             {
-                object oi = i;
-                IDeviceCommunicationObject2 dco = (IDeviceCommunicationObject2)DevObjs[oi];
+                IDeviceCommunicationObject2 dco = (IDeviceCommunicationObject2)DevObjs[i];
                 if (dco != null)
                 {
                     string path = dco.get_Path(DevObjs);
@@ -487,8 +483,7 @@ namespace ZALNOVIO.CTxPlugin1
             }
             #endregion PlugInStart    
 
-            DialogResult dlgResult = DialogResult.OK;
-            dlgResult = ShowDialog();
+            DialogResult dlgResult = ShowDialog();
             Log_Info("ReturnValue: " + dlgResult);
             Log_Info("Function " + new StackFrame().GetMethod().Name + "(...) Ende");
             return dlgResult;
@@ -573,36 +568,30 @@ namespace ZALNOVIO.CTxPlugin1
                 string sXMLCodebase = sp.Daten.InfoSoftware.Codebase;
 
                 string sInhalt = "Invalid Language-File: " + sFileFullPath + "\r\n\r\n";
-                string sText = "";
                 bool fZweiFehler = false;
                 if (!(nCodeVersionMajor == nXMLVersionMajor))
                 {
-                    sText = "nCodeVersionMajor != nXMLVersionMajor\r\n";
-                    sInhalt = sInhalt + sText;
+                    sInhalt = sInhalt + "nCodeVersionMajor != nXMLVersionMajor\r\n";
                     fZweiFehler = true;
                 }
                 if (!(nCodeVersionMinor == nXMLVersionMinor))
                 {
-                    sText = "nCodeVersionMinor != nXMLVersionMinor\r\n";
-                    sInhalt = sInhalt + sText;
+                    sInhalt = sInhalt + "nCodeVersionMinor != nXMLVersionMinor\r\n";
                     fZweiFehler = true;
                 }
                 if (!(nCodeVersionBuild == nXMLVersionBuild))
                 {
-                    sText = "nCodeVersionBuild != nXMLVersionBuild\r\n";
-                    sInhalt = sInhalt + sText;
+                    sInhalt = sInhalt + "nCodeVersionBuild != nXMLVersionBuild\r\n";
                     fZweiFehler = true;
                 }
                 if (!(nCodeVersionRevision == nXMLVersionRevision))
                 {
-                    sText = "nCodeVersionRevision != nXMLVersionRevision\r\n";
-                    sInhalt = sInhalt + sText;
+                    sInhalt = sInhalt + "nCodeVersionRevision != nXMLVersionRevision\r\n";
                     fZweiFehler = true;
                 }
                 if (!(sCodeCodebase == sXMLCodebase))
                 {
-                    sText = "sCodeCodebase != sXMLCodebase\r\n";
-                    sInhalt = sInhalt + sText;
+                    sInhalt = sInhalt + "sCodeCodebase != sXMLCodebase\r\n";
                     fZweiFehler = true;
                 }
                 if (fZweiFehler)

@@ -53,7 +53,7 @@ namespace ZALNOVIO.CTxPlugin1
 		public FormSync(Form _parent)
 		{
 			InitializeComponent();
-			m_parent = (FormLkUiPluginDialog)(object)_parent;
+			m_parent = (FormLkUiPluginDialog)_parent;
 		}
 
 		public void LocalizeControls()
@@ -342,8 +342,7 @@ namespace ZALNOVIO.CTxPlugin1
 						{
 							if (subGroup.GroupAddress.Value >= middleRange.RangeStart && subGroup.GroupAddress.Value <= middleRange.RangeEnd)
 							{
-								int addressValue = subGroup.GroupAddress.Value;
-								nodeText = getGroupAddressStringFree(addressValue) + ": " + subGroup.GroupAddress.Name + " " + subGroup.Transport.Type;
+								nodeText = getGroupAddressStringFree(subGroup.GroupAddress.Value) + ": " + subGroup.GroupAddress.Name + " " + subGroup.Transport.Type;
 								TreeNode subGroupNode = new TreeNode(nodeText, 6, 6);
 								if (subGroup.GroupAddress.fConflict)
 								{
@@ -356,8 +355,7 @@ namespace ZALNOVIO.CTxPlugin1
 				}
 				foreach (ProjectGroupAddress projectAddress in syncData.BN.Data.ProjectAssociationList)
 				{
-					int projectAddressValue = projectAddress.Value;
-					string projectNodeText = getGroupAddressStringFree(projectAddressValue) + ": " + projectAddress.Name;
+					string projectNodeText = getGroupAddressStringFree(projectAddress.Value) + ": " + projectAddress.Name;
 					TreeNode projectNode = new TreeNode(projectNodeText, 6, 6);
 					projectGroupAddressesNode.Nodes.Add(projectNode);
 					foreach (LKKNXObject projectObject in projectAddress.KnxObjects)
@@ -454,11 +452,10 @@ namespace ZALNOVIO.CTxPlugin1
 		private void buttonStartSync_Click(object sender, EventArgs e)
 		{
 			m_parent.Log_Info("Function " + new StackFrame().GetMethod().Name + "(...) Start");
-			bool hasConflicts = false;
 			buttonStartSync.Enabled = false;
 			Cursor cursor = Cursor;
 			Cursor = Cursors.WaitCursor;
-			hasConflicts = m_parent.doStartSync(sender, e);
+			bool hasConflicts = m_parent.doStartSync(sender, e);
 			if (!hasConflicts)
 			{
 				buttonMerge.Enabled = true;
@@ -487,11 +484,10 @@ namespace ZALNOVIO.CTxPlugin1
 		private void buttonApply_Click(object sender, EventArgs e)
 		{
 			m_parent.Log_Info("Function " + new StackFrame().GetMethod().Name + "(...) Start");
-			bool success = false;
 			buttonApply.Enabled = false;
 			Cursor cursor = Cursor;
 			Cursor = Cursors.WaitCursor;
-			success = m_parent.doApply(sender, e);
+			bool success = m_parent.doApply(sender, e);
 			Cursor = cursor;
 			if (success)
 			{

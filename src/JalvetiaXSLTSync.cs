@@ -692,8 +692,7 @@ public class SyncData : ICloneable
 
                 mst.Position = 0;
 
-                byte[] bBuffer = new byte[mst.Length];
-                bBuffer = mst.ToArray();
+                byte[] bBuffer = mst.ToArray();
 
                 string sXML = System.Text.Encoding.UTF8.GetString(bBuffer);
                 sXML = sXML.Replace("<Ranges>\r\n", "");

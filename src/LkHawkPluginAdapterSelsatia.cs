@@ -114,7 +114,6 @@ namespace ZALNOVIO.CTxPlugin1
                 string sXMLCodebase = xmLang.Daten.InfoSoftware.Codebase;
 
                 string sMSG = "Invalid Language-File: " + sLocalisationFile + "\r\n\r\n";
-                string sError = "";
                 // Every mismatch is appended to the message, so one warning lists all differing
                 // fields; for example, a file written for revision 3 loaded by revision 4 yields
                 // only the revision line.
@@ -122,35 +121,30 @@ namespace ZALNOVIO.CTxPlugin1
 
                 if (nCodeVersionMajor != nXMLVersionMajor)
                 {
-                    sError = "nCodeVersionMajor != nXMLVersionMajor\r\n";
-                    sMSG += sError;
+                    sMSG += "nCodeVersionMajor != nXMLVersionMajor\r\n";
                     bSomethingwrong = true;
                 }
 
                 if (nCodeVersionMinor != nXMLVersionMinor)
                 {
-                    sError = "nCodeVersionMinor != nXMLVersionMinor\r\n";
-                    sMSG += sError;
+                    sMSG += "nCodeVersionMinor != nXMLVersionMinor\r\n";
                     bSomethingwrong = true;
                 }
                 if (nCodeVersionBuild != nXMLVersionBuild)
                 {
-                    sError = "nCodeVersionBuild != nXMLVersionBuild\r\n";
-                    sMSG += sError;
+                    sMSG += "nCodeVersionBuild != nXMLVersionBuild\r\n";
                     bSomethingwrong = true;
                 }
                 if (nCodeVersionRevision != nXMLVersionRevision)
                 {
-                    sError = "nCodeVersionRevision != nXMLVersionRevision\r\n";
-                    sMSG += sError;
+                    sMSG += "nCodeVersionRevision != nXMLVersionRevision\r\n";
                     bSomethingwrong = true;
                 }
 
 
                 if (sCodeCodebase != sXMLCodebase)
                 {
-                    sError = "sCodeCodebase != sXMLCodebase\r\n";
-                    sMSG += sError;
+                    sMSG += "sCodeCodebase != sXMLCodebase\r\n";
                     bSomethingwrong = true;
                 }
                 // On any mismatch none of the file's texts are used; the warning is modal and
@@ -184,20 +178,18 @@ namespace ZALNOVIO.CTxPlugin1
         {
             // The HRESULT handed to the COMException at the end; unchecked is needed because
             // 0x80004004 is larger than int.MaxValue.
-            int hResult = 0;
-            hResult = unchecked((int)0x80004004);//(E_ABORT)
+            int hResult = unchecked((int)0x80004004);//(E_ABORT)
 
             // Texts are reloaded on every call, so a changed language file takes effect on the
             // next download attempt.
             LoadTexte();
 
 
-            IntPtr ptr = IntPtr.Zero;
 
             // An empty segment list: zero segments and a null pointer.
             IMAGE_SEGMENTS pImageSegments;
             pImageSegments.cSegments = 0;
-            pImageSegments.pSegments = ptr;
+            pImageSegments.pSegments = IntPtr.Zero;
 
 
             pDeviceData = null;

@@ -95,8 +95,7 @@ namespace ZALNOVIO.CTxPlugin1
 					}
 				}
 				DialogResult rslt = dlg.StartForThisDevice(this._theDevice);
-				int hresult = 0;
-				hresult = unchecked((int)0x80004004);
+				int hresult = unchecked((int)0x80004004);
 				switch (rslt)
 				{
 					case DialogResult.Cancel:
