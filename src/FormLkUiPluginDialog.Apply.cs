@@ -99,24 +99,24 @@ namespace ZALNOVIO.CTxPlugin1
 				m_SyncData_ETS.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(subGroup));
 			}
 			m_SyncData_Tool.BN.Data.DeviceObjects.Clear();
-			foreach (LKKNXObject deviceObject2 in m_SyncData_Plugin.BN.Data.DeviceObjects)
+			foreach (LKKNXObject deviceObject in m_SyncData_Plugin.BN.Data.DeviceObjects)
 			{
-				m_SyncData_Tool.BN.Data.DeviceObjects.Add(new LKKNXObject(deviceObject2));
+				m_SyncData_Tool.BN.Data.DeviceObjects.Add(new LKKNXObject(deviceObject));
 			}
 			m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.Clear();
-			foreach (LKRange pluginRange2 in m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges)
+			foreach (LKRange pluginRange in m_SyncData_Plugin.BN.Data.GroupAddressList.Ranges)
 			{
-				LKRange copyRange = new LKRange(pluginRange2);
-				foreach (LKRange subRange in pluginRange2.Ranges)
+				LKRange copyRange = new LKRange(pluginRange);
+				foreach (LKRange subRange in pluginRange.Ranges)
 				{
 					copyRange.Ranges.Add(new LKRange(subRange));
 				}
 				m_SyncData_Tool.BN.Data.GroupAddressList.Ranges.Add(copyRange);
 			}
 			m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Clear();
-			foreach (LKSubGroup subGroup2 in m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups)
+			foreach (LKSubGroup subGroup in m_SyncData_Plugin.BN.Data.GroupAddressList.SubGroups)
 			{
-				m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(subGroup2));
+				m_SyncData_Tool.BN.Data.GroupAddressList.SubGroups.Add(new LKSubGroup(subGroup));
 			}
 			DoDeleteProjectParts(m_SyncData_Tool.BN.Data.ProjectPart);
 			m_SyncData_Tool.BN.Data.ProjectPart = (LKProjectPart)m_SyncData_Plugin.BN.Data.ProjectPart.Clone();
@@ -200,11 +200,11 @@ namespace ZALNOVIO.CTxPlugin1
 						{
 							while (rangeMainGroupEnum.MoveNext())
 							{
-								IMainGroup mai_Grp3 = (IMainGroup)rangeMainGroupEnum.Current;
-								Log_Info("Berarbeite ETS MaG " + Convert.ToInt32(mai_Grp3.Address) + " " + mai_Grp3.Name);
-								if (Convert.ToInt32(mai_Grp3.Address) == getMainGroup(range.RangeStart))
+								IMainGroup mai_Grp = (IMainGroup)rangeMainGroupEnum.Current;
+								Log_Info("Berarbeite ETS MaG " + Convert.ToInt32(mai_Grp.Address) + " " + mai_Grp.Name);
+								if (Convert.ToInt32(mai_Grp.Address) == getMainGroup(range.RangeStart))
 								{
-									IEnumerator middleGroupEnum = mai_Grp3.MiddleGroups.GetEnumerator();
+									IEnumerator middleGroupEnum = mai_Grp.MiddleGroups.GetEnumerator();
 									try
 									{
 										while (middleGroupEnum.MoveNext())
@@ -232,15 +232,15 @@ namespace ZALNOVIO.CTxPlugin1
 										Log_Info("RangeStart: " + range.RangeStart);
 										Log_Info("Name:       " + range.Name);
 										Log_Info("Entstandene Mittelgruppe: " + getMiddleGroup(range.RangeStart) + " " + range.Name);
-										Log_Info("MiG der ETS DB hinzufügen zu MaG" + Convert.ToInt32(mai_Grp3.Address) + " " + mai_Grp3.Name);
+										Log_Info("MiG der ETS DB hinzufügen zu MaG" + Convert.ToInt32(mai_Grp.Address) + " " + mai_Grp.Name);
 										try
 										{
-											mai_Grp3.MiddleGroups.Add(getMiddleGroup(range.RangeStart), range.Name);
+											mai_Grp.MiddleGroups.Add(getMiddleGroup(range.RangeStart), range.Name);
 											Log_Info("MiG der ETS DB hinzugefügt");
 										}
-										catch (Exception ex2)
+										catch (Exception ex)
 										{
-											string message = "Error adding Middlegroup: " + Convert.ToString(getMiddleGroup(range.RangeStart)) + " " + range.Name + " Info: " + ex2.Message;
+											string message = "Error adding Middlegroup: " + Convert.ToString(getMiddleGroup(range.RangeStart)) + " " + range.Name + " Info: " + ex.Message;
 											Log_Error(message);
 											MessageBox.Show(message, LkUiStrings.sTextSynchronisierung_Val, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 										}
@@ -269,18 +269,18 @@ namespace ZALNOVIO.CTxPlugin1
 					{
 						while (mainGroupEnum.MoveNext())
 						{
-							IMainGroup mai_Grp4 = (IMainGroup)mainGroupEnum.Current;
-							if (Convert.ToInt32(mai_Grp4.Address) == getMainGroup(subGroup.GroupAddress.Value))
+							IMainGroup mai_Grp = (IMainGroup)mainGroupEnum.Current;
+							if (Convert.ToInt32(mai_Grp.Address) == getMainGroup(subGroup.GroupAddress.Value))
 							{
-								IEnumerator middleGroupEnum = mai_Grp4.MiddleGroups.GetEnumerator();
+								IEnumerator middleGroupEnum = mai_Grp.MiddleGroups.GetEnumerator();
 								try
 								{
 									while (middleGroupEnum.MoveNext())
 									{
-										IMiddleGroup mid_Grp3 = (IMiddleGroup)middleGroupEnum.Current;
-										if (Convert.ToInt32(mid_Grp3.Address) == getMiddleGroup(subGroup.GroupAddress.Value))
+										IMiddleGroup mid_Grp = (IMiddleGroup)middleGroupEnum.Current;
+										if (Convert.ToInt32(mid_Grp.Address) == getMiddleGroup(subGroup.GroupAddress.Value))
 										{
-											IEnumerator groupAddressEnum = mid_Grp3.GroupAddresses.GetEnumerator();
+											IEnumerator groupAddressEnum = mid_Grp.GroupAddresses.GetEnumerator();
 											try
 											{
 												while (groupAddressEnum.MoveNext())
@@ -308,11 +308,11 @@ namespace ZALNOVIO.CTxPlugin1
 													Log_Info("Erzeuge GA " + Convert.ToString(getSubGroup(subGroup.GroupAddress.Value)));
 													try
 													{
-														mid_Grp3.GroupAddresses.Add(getSubGroup(subGroup.GroupAddress.Value), subGroup.GroupAddress.Name);
+														mid_Grp.GroupAddresses.Add(getSubGroup(subGroup.GroupAddress.Value), subGroup.GroupAddress.Name);
 													}
-													catch (Exception ex3)
+													catch (Exception ex)
 													{
-														string message = "Error adding Subgroup: " + Convert.ToString(getSubGroup(subGroup.GroupAddress.Value)) + " " + subGroup.GroupAddress.Name + " Info: " + ex3.Message;
+														string message = "Error adding Subgroup: " + Convert.ToString(getSubGroup(subGroup.GroupAddress.Value)) + " " + subGroup.GroupAddress.Name + " Info: " + ex.Message;
 														Log_Error(message);
 														MessageBox.Show(message, LkUiStrings.sTextSynchronisierung_Val, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 													}
@@ -371,9 +371,9 @@ namespace ZALNOVIO.CTxPlugin1
 										objVisibility.Value = 1;
 									}
 								}
-								catch (Exception ex4)
+								catch (Exception ex)
 								{
-									string message = "Object-Visibility could not be set to visible: " + Convert.ToString(dev_CO.CommunicationObjectNumber) + " " + dev_CO.CommunicationObjectName + " Info: " + ex4.Message;
+									string message = "Object-Visibility could not be set to visible: " + Convert.ToString(dev_CO.CommunicationObjectNumber) + " " + dev_CO.CommunicationObjectName + " Info: " + ex.Message;
 									Log_Error(message);
 									MessageBox.Show(message, LkUiStrings.sTextSynchronisierung_Val, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 								}
@@ -445,16 +445,16 @@ namespace ZALNOVIO.CTxPlugin1
 								{
 									while (allGroupAddressEnum.MoveNext())
 									{
-										IGroupAddress grp_Addr2 = (IGroupAddress)allGroupAddressEnum.Current;
-										if (Convert.ToInt32(grp_Addr2.GroupAddress) == groupAddress.Value)
+										IGroupAddress grp_Addr = (IGroupAddress)allGroupAddressEnum.Current;
+										if (Convert.ToInt32(grp_Addr.GroupAddress) == groupAddress.Value)
 										{
 											try
 											{
-												dev_CO.Associations.Add(grp_Addr2);
+												dev_CO.Associations.Add(grp_Addr);
 											}
-											catch (Exception ex5)
+											catch (Exception ex)
 											{
-												string message = "Association could not be added: " + Convert.ToString(dev_CO.CommunicationObjectNumber) + " " + dev_CO.CommunicationObjectName + ", " + Convert.ToString(grp_Addr2.GroupAddress) + " " + grp_Addr2.Name + " Info: " + ex5.Message;
+												string message = "Association could not be added: " + Convert.ToString(dev_CO.CommunicationObjectNumber) + " " + dev_CO.CommunicationObjectName + ", " + Convert.ToString(grp_Addr.GroupAddress) + " " + grp_Addr.Name + " Info: " + ex.Message;
 												Log_Error(message);
 												MessageBox.Show(message, LkUiStrings.sTextSynchronisierung_Val, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 											}
@@ -509,19 +509,19 @@ namespace ZALNOVIO.CTxPlugin1
 							{
 								dev_CO.TransmissionPriority = dev_CO.CommunicationObject.TransmissionPriority;
 							}
-							IUIParameter param_Obj2 = dev_CO.CommunicationObject.ParentParameter;
-							string param_Path2 = param_Obj2.get_Path(appPrgUiParms);
-							IDeviceParameter objVisibility2 = GetDeviceParameterFromPath(param_Path2, devPrgProps);
+							IUIParameter param_Obj = dev_CO.CommunicationObject.ParentParameter;
+							string param_Path = param_Obj.get_Path(appPrgUiParms);
+							IDeviceParameter objVisibility = GetDeviceParameterFromPath(param_Path, devPrgProps);
 							try
 							{
-								if (Convert.ToInt32(objVisibility2.Value) != 0)
+								if (Convert.ToInt32(objVisibility.Value) != 0)
 								{
-									objVisibility2.Value = 0;
+									objVisibility.Value = 0;
 								}
 							}
-							catch (Exception ex6)
+							catch (Exception ex)
 							{
-								string message = "Object-Visibility could not be set to invisible: " + Convert.ToString(dev_CO.CommunicationObjectNumber) + " " + dev_CO.CommunicationObjectName + " Info: " + ex6.Message;
+								string message = "Object-Visibility could not be set to invisible: " + Convert.ToString(dev_CO.CommunicationObjectNumber) + " " + dev_CO.CommunicationObjectName + " Info: " + ex.Message;
 								Log_Error(message);
 								MessageBox.Show(message, LkUiStrings.sTextSynchronisierung_Val, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 							}
@@ -537,9 +537,9 @@ namespace ZALNOVIO.CTxPlugin1
 					}
 				}
 			}
-			catch (Exception ex7)
+			catch (Exception ex)
 			{
-				string message = "Error while Updating ETS Database: " + ex7.Message;
+				string message = "Error while Updating ETS Database: " + ex.Message;
 				Log_Error(message);
 				MessageBox.Show(message, LkUiStrings.sTextSynchronisierung_Val, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				result = false;

@@ -320,7 +320,7 @@ namespace ZALNOVIO.CTxPlugin1
                     Log_Info("Sende...");
                     if (!m_fErrorUDP)
                     {
-                        SendMessage1(UDPClient, uslEntry.Server, LkUiKonstanten.strAutorizeSelected);
+                        SendMessage(UDPClient, uslEntry.Server, LkUiKonstanten.strAutorizeSelected);
                     }
 
                     while (!m_messageSent && !m_fErrorUDP) System.Threading.Thread.Sleep(5);

@@ -129,7 +129,7 @@ namespace ZALNOVIO.CTxPlugin1
 
         // SEND ON UDP CLIENT SOCKET
         // ASYNCHRONOUS 
-        public void SendMessage1(UdpClient _u, IPEndPoint _SyncEP, string _message)
+        public void SendMessage(UdpClient _u, IPEndPoint _SyncEP, string _message)
         {
             Log_Intern ("Function " + new System.Diagnostics.StackFrame().GetMethod().Name + "(...) Start");
             m_messageSent = false;
@@ -240,7 +240,7 @@ namespace ZALNOVIO.CTxPlugin1
                 m_SyncEP = new IPEndPoint(m_DiscoveryAddress, m_nIPPort);
                 m_ReceiveData = Encoding.UTF8.GetBytes("<EMPTY>");
                 Log_Info ("Sende...");
-                SendMessage1(u, m_SyncEP, LkUiKonstanten.strAutorize);
+                SendMessage(u, m_SyncEP, LkUiKonstanten.strAutorize);
                 while (!m_messageSent && !m_fErrorUDP) System.Threading.Thread.Sleep(5);
                 showMsg("Gesendet:\r\n" + LkUiKonstanten.strAutorize);
                 Log_Info("Gesendet:\r\n" + LkUiKonstanten.strAutorize);
@@ -295,20 +295,20 @@ namespace ZALNOVIO.CTxPlugin1
             Log_Info("Liste abarbeiten:\r\n");
             int i = 0;
             bool fActive = false;
-                foreach (UdpServerListEntry tt in m_ListServers)
+                foreach (UdpServerListEntry uslEntry in m_ListServers)
                 {
-                    System.IO.MemoryStream m = new System.IO.MemoryStream(tt.strReceiveData);
-                    tt.m_SyncBaseMetaData.ReadFromStream(m);
-                    if(tt.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.UnaryDeviceID == m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.UnaryDeviceID )
+                    System.IO.MemoryStream m = new System.IO.MemoryStream(uslEntry.strReceiveData);
+                    uslEntry.m_SyncBaseMetaData.ReadFromStream(m);
+                    if(uslEntry.m_SyncBaseMetaData.BN.BaseMetaData.BaseData.UnaryDeviceID == m_BaseMetaData_ETS.BN.BaseMetaData.BaseData.UnaryDeviceID )
                     {
-                        tt.Active = true;
+                        uslEntry.Active = true;
                         fActive = true;
                     }
 
                     if (m_fDebugFileAusgabe)
                     {
                         string strPath = GetType().Assembly.Location;
-                        tt.m_SyncBaseMetaData.WriteToFile(System.IO.Path.GetDirectoryName(strPath) + "\\SyncBaseMetaDataTool_" + Convert.ToString(i) + ".xml");
+                        uslEntry.m_SyncBaseMetaData.WriteToFile(System.IO.Path.GetDirectoryName(strPath) + "\\SyncBaseMetaDataTool_" + Convert.ToString(i) + ".xml");
                         i++;
                     }
                 }

@@ -568,33 +568,33 @@ namespace ZALNOVIO.CTxPlugin1
                 string sXMLCodebase = sp.Daten.InfoSoftware.Codebase;
 
                 string sInhalt = "Invalid Language-File: " + sFileFullPath + "\r\n\r\n";
-                bool fZweiFehler = false;
+                bool fFehler = false;
                 if (!(nCodeVersionMajor == nXMLVersionMajor))
                 {
                     sInhalt = sInhalt + "nCodeVersionMajor != nXMLVersionMajor\r\n";
-                    fZweiFehler = true;
+                    fFehler = true;
                 }
                 if (!(nCodeVersionMinor == nXMLVersionMinor))
                 {
                     sInhalt = sInhalt + "nCodeVersionMinor != nXMLVersionMinor\r\n";
-                    fZweiFehler = true;
+                    fFehler = true;
                 }
                 if (!(nCodeVersionBuild == nXMLVersionBuild))
                 {
                     sInhalt = sInhalt + "nCodeVersionBuild != nXMLVersionBuild\r\n";
-                    fZweiFehler = true;
+                    fFehler = true;
                 }
                 if (!(nCodeVersionRevision == nXMLVersionRevision))
                 {
                     sInhalt = sInhalt + "nCodeVersionRevision != nXMLVersionRevision\r\n";
-                    fZweiFehler = true;
+                    fFehler = true;
                 }
                 if (!(sCodeCodebase == sXMLCodebase))
                 {
                     sInhalt = sInhalt + "sCodeCodebase != sXMLCodebase\r\n";
-                    fZweiFehler = true;
+                    fFehler = true;
                 }
-                if (fZweiFehler)
+                if (fFehler)
                 {
                     MessageBox.Show(sInhalt, "Localisation Error ", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
